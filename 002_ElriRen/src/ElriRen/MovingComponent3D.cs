@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+
+namespace ElriRen
+{
+	public class MovingComponent3D : DrawableComponent3D
+	{
+		#region Constructor & initialisation
+
+		public Maze Maze { get; set; }
+
+		#endregion
+
+		// Routine
+		#region direction
+		public void InitDirection(Axis axe)
+		{
+			SetDirection(axe);
+		}
+		/// <summary>
+		/// Each axis sets a unit direction, an Up that is not parallel to it, and the model
+		/// rotation. AxeKneg uses the identity rotation, so the model faces -Z unrotated.
+		/// </summary>
+		public void SetDirection(Axis axe)
+		{
+			switch (axe)
+			{
+				case Axis.AxeIpos:
+					Direction = new Vector3(1.0f, 0.0f, 0.0f);
+					Up = new Vector3(0.0f, 1.0f, 0.0f);
+					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(0.0f, -1.0f, 0.0f), MathHelper.PiOver2);
+					break;
+				case Axis.AxeIneg:
+					Direction = new Vector3(-1.0f, 0.0f, 0.0f);
+					Up = new Vector3(0.0f, 1.0f, 0.0f);
+					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(0.0f, -1.0f, 0.0f), -MathHelper.PiOver2);
+					break;
+
+				case Axis.AxeJpos:
+					Direction = new Vector3(0.0f, 1.0f, 0.0f);
+					Up = new Vector3(1.0f, 0.0f, 0.0f);
+					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(1.0f, 0.0f, 0.0f), MathHelper.PiOver2);
+					break;
+				case Axis.AxeJneg:
+					Direction = new Vector3(0.0f, -1.0f, 0.0f);
+					Up = new Vector3(1.0f, 0.0f, 0.0f);
+					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(1.0f, 0.0f, 0.0f), -MathHelper.PiOver2);
+					break;
+
+				case Axis.AxeKpos:
+					Direction = new Vector3(0.0f, 0.0f, 1.0f);
+					Up = new Vector3(0.0f, 1.0f, 0.0f);
+					// Negating a quaternion leaves its rotation unchanged, so this is a half turn
+					// about Y.
+					QRotation = -Quaternion.Identity * Quaternion.CreateFromAxisAngle(new Vector3(0.0f, 1.0f, 0.0f), -(float)Math.PI);
+					break;
+				case Axis.AxeKneg:
+					Direction = new Vector3(0.0f, 0.0f, -1.0f);
+					Up = new Vector3(0.0f, 1.0f, 0.0f);
+					QRotation = Quaternion.Identity;
+					break;
+			}
+		}
+		/// <summary>
+		/// The first component beyond ±0.5 wins, with positives tested before negatives. For
+		/// example, (0.6, 0.7, 0) gives AxeIpos, and the zero vector falls through to AxeKneg.
+		/// </summary>
+		public Axis DirectionToAxis(ref Vector3 direction)
+		{
+			if (direction.X > 0.5f) { return Axis.AxeIpos; }
+			if (direction.Y > 0.5f) { return Axis.AxeJpos; }
+			if (direction.Z > 0.5f) { return Axis.AxeKpos; }
+
+			if (direction.X < -0.5f) { return Axis.AxeIneg; }
+			if (direction.Y < -0.5f) { return Axis.AxeJneg; }
+			return Axis.AxeKneg;
+		}
+		/// <summary>
+		/// This returns the shared list itself, or null for an unlisted axis.
+		/// </summary>
+		public List<Axis> AxisToSeachAxis(Axis axe)
+		{
+			List<Axis> list = null; 
+			switch (axe)
+			{
+				case Axis.AxeIpos:
+				case Axis.AxeIneg: list = AxisXOpen; break;
+				case Axis.AxeJpos:
+				case Axis.AxeJneg: list = AxisYOpen; break;
+				case Axis.AxeKpos:
+				case Axis.AxeKneg: list = AxisZOpen; break;
+			}
+			return list;
+		}
+		#endregion
+		#region moving
+		public float Vitesse;
+		public int CurrentI, CurrentJ, CurrentK;
+		public int NextI, NextJ, NextK;
+		public Vector3 NextPosition;
+		public Vector3 NextDirection;
+		public Axis2D InputAxe2D;
+		public Axis2D DeviceAxe2D;
+		public Axis2D NextAxe2D;
+		public Axis CurrAxe3D;
+		public AxisAbs CurrAxeAbs;
+		public bool StopMove = false;
+		public Quaternion QRotation;
+		public Quaternion NextQRotation;
+		public Node CurrentNode;
+		public GameplayScreen gamePlayScreen;
+		public Acteur moveObject;
+		public bool IsRunning;
+		private List<Axis> AxisXOpen;
+		private List<Axis> AxisYOpen;
+		private List<Axis> AxisZOpen;
+		private Axis2D[,] Axis3to2;
+		public void NewPosition(GameTime gameTime, float modifSpeed)
+		{
+			float seconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
+			// calcul
+			if (IsRunning)
+			{
+				// For example, Vitesse 3, modifSpeed 1 and 1/30 s move the object 0.1 units along
+				// Direction.
+				Position += Direction * Vitesse * modifSpeed * seconds;
+			}
+			// The cell indices are refreshed even when the object is not running.
+			Maze.SearchNode(ref Position, out CurrentI, out CurrentJ, out CurrentK);
+			Node node = Maze.Nodes[CurrentI, CurrentJ, CurrentK];
+			// Only one moving model is recorded per node, so leaving a node clears its claim.
+			if (node != CurrentNode)
+			{
+				if (CurrentNode != null)
+				{
+					CurrentNode.modelMoving = null;
+				}
+
+				if (node != null)
+				{
+					node.modelMoving = this;
+					CurrentNode = node;
+				}
+			}
+		}
+		#endregion
+		#region collision
+		/// <summary>
+		/// This snaps the two coordinates across the travel axis onto cell centres and keeps
+		/// progress along the axis. CurrAxeAbs ignores the sign.
+		/// </summary>
+		public void Centrage()
+		{
+			if (CurrAxe3D == Axis.AxeIpos || CurrAxe3D == Axis.AxeIneg)
+			{
+				Position.Y = Maze.CenterNode(CurrentJ);
+				Position.Z = Maze.CenterNode(CurrentK);
+				CurrAxeAbs = AxisAbs.AxeI;
+			}
+			if (CurrAxe3D == Axis.AxeJpos || CurrAxe3D == Axis.AxeJneg)
+			{
+				Position.X = Maze.CenterNode(CurrentI);
+				Position.Z = Maze.CenterNode(CurrentK);
+				CurrAxeAbs = AxisAbs.AxeJ;
+			}
+			if (CurrAxe3D == Axis.AxeKpos || CurrAxe3D == Axis.AxeKneg)
+			{
+				Position.X = Maze.CenterNode(CurrentI);
+				Position.Y = Maze.CenterNode(CurrentJ);
+				CurrAxeAbs = AxisAbs.AxeK;
+			}
+		}
+		/// <summary>
+		/// This snaps all three coordinates to the current cell centre.
+		/// </summary>
+		public void ForceCentrage()
+		{
+			Position.X = Maze.CenterNode(CurrentI);
+			Position.Y = Maze.CenterNode(CurrentJ);
+			Position.Z = Maze.CenterNode(CurrentK); ;
+		}
+		#endregion
+	}
+}
