@@ -71,9 +71,9 @@ namespace ElriRen
                         // set.
                         curNode.CalcPosition(pDefMaze.SizeCell);
 
-                        BuildWall(Axis.X, curNode, pDefMaze);
-                        BuildWall(Axis.Y, curNode, pDefMaze);
-                        BuildWall(Axis.Z, curNode, pDefMaze);
+                        BuildWall(Axis.pX, curNode, pDefMaze);
+                        BuildWall(Axis.pY, curNode, pDefMaze);
+                        BuildWall(Axis.pZ, curNode, pDefMaze);
 
                         buildCubes.AddCube(curNode, pDefMaze.SizeCell, Color.White);
                         buildPath.AddCube(curNode, pDefMaze.SizeCell, Color.Yellow);
@@ -96,18 +96,18 @@ namespace ElriRen
             int idx = 0;
             
             // Calculate 3 indeces
-            Axis da = Axis.X;
-            Axis ds = Axis.X;
+            Axis da = Axis.pX;
+            Axis ds = Axis.pX;
             DefNode nodeAfter = null;
             DefNode nodeBefore = null;
             
             // Affect values according to da direction
             switch (pAxe)
             {
-                case Axis.X:
+                case Axis.pX:
                     idx = pNode.i;
-                    da = Axis.E;
-                    ds = Axis.X;
+                    da = Axis.mX;
+                    ds = Axis.pX;
                     // The bound checks keep idx - 1 and idx + 1 inside 0..Dimension-1. Any index
                     // out of that range leaves the neighbour null and closes the wall.
                     if (idx > 0)
@@ -119,10 +119,10 @@ namespace ElriRen
                         nodeAfter = pDefMaze.Nodes[idx + 1, pNode.j, pNode.k];
                     }
                     break;
-                case Axis.Y:
+                case Axis.pY:
                     idx = pNode.j;
-                    da = Axis.S;
-                    ds = Axis.Y;
+                    da = Axis.mY;
+                    ds = Axis.pY;
                     if (idx > 0)
                     {
                         nodeBefore = pDefMaze.Nodes[pNode.i, idx - 1, pNode.k];
@@ -132,10 +132,10 @@ namespace ElriRen
                         nodeAfter = pDefMaze.Nodes[pNode.i, idx + 1, pNode.k];
                     }
                     break;
-                case Axis.Z:
+                case Axis.pZ:
                     idx = pNode.k;
-                    da = Axis.U;
-                    ds = Axis.Z;
+                    da = Axis.mZ;
+                    ds = Axis.pZ;
                     if (idx > 0)
                     {
                         nodeBefore = pDefMaze.Nodes[pNode.i, pNode.j, idx - 1];

@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using System.IO.IsolatedStorage;
 using System.IO;
 
-using XmlMaze;
 
 namespace ElriRen
 {

@@ -14,7 +14,7 @@ namespace ElriRen
         public Model Model;
         public Texture2D Texture;
 
-        public CubeGoodies goodiesCube;
+        public CubeDeco goodiesCube;
 
         public bool modeModel = true;
      

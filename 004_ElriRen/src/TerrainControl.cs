@@ -57,10 +57,10 @@ namespace ElriRen
         public CubeFilDeFer m_selectedNode = null;
         public CubeFilDeFer m_LimitMaze = null;
         public ListOrientedSphere ListSphere = null;
-        public List<EditActor> ListActors = null;
+        public List<EditGoodies> ListActors = null;
         public BuildMaze buildMaze = null;
         public List<EditGoodies> listGoodies = null;
-        public List<CubeShortcut> listShortcut = null;
+        public List<CubeDeco> listShortcut = null;
 
         private float viewAngle = MathHelper.PiOver4;
 
@@ -131,8 +131,8 @@ namespace ElriRen
             Mouse.SetPosition(Width / 2, Height / 2);
             ListSphere = new ListOrientedSphere();
             listGoodies = new List<EditGoodies>();
-            listShortcut = new List<CubeShortcut>();
-            ListActors = new List<EditActor>();
+            listShortcut = new List<CubeDeco>();
+            ListActors = new List<EditGoodies>();
             listSegment = new DrawListSegment(GraphicsDevice);
             spriteBatch = new SpriteBatch(GraphicsDevice);
             Global.Content = new ContentManager(Services);
@@ -431,7 +431,7 @@ namespace ElriRen
 
             if (parent.drawActor && parent.defMaze != null)
             {
-                foreach (EditActor actor in ListActors)
+                foreach (EditGoodies actor in ListActors)
                 {
                     actor.Draw(Global.camEdit.m_viewMatrix, Global.camEdit.m_projMatrix, m_world,m_gameTime);
                 }
@@ -489,7 +489,7 @@ namespace ElriRen
             // is also used by other drawing.
             basicEffect.Alpha = 0.5f;
             graphicsDevice.BlendState = BlendState.AlphaBlend;
-            foreach (CubeShortcut cs in listShortcut)
+            foreach (CubeDeco cs in listShortcut)
             {
                 // Each cube has its own buffers, so they are bound before the passes are applied
                 // for that cube.
@@ -570,37 +570,37 @@ namespace ElriRen
             {
                 if (node != null)
                 {
-                    if (node.Good == typeGoodies.EAT)
+                    if (node.Good == typeGoodies.Dot)
                     {
                         listGoodies.Add(new EditGoodies(new Vector3(0.5f, 0.5f, 0.5f),
-                            node.Position, Axis.Y, "Pacman", "MarbleYellow"));
+                            node.Position, Axis.pY, "Pacman", "MarbleYellow"));
                     }
-                    else if (node.Good == typeGoodies.BLOODY)
+                    else if (node.Good == typeGoodies.Attack)
                     {
                         listGoodies.Add(new EditGoodies(new Vector3(0.5f, 0.5f, 0.5f),
-                             node.Position, Axis.Y, "Pacman", "MarbleRed"));
+                             node.Position, Axis.pY, "Pacman", "MarbleRed"));
                     }
-                    else if (node.Good == typeGoodies.GOAT)
+                    else if (node.Good == typeGoodies.Life)
                     {
                         listGoodies.Add(new EditGoodies(new Vector3(0.5f, 0.5f, 0.5f),
-                             node.Position, Axis.Y, "Pacman", "MarbleBlue"));
+                             node.Position, Axis.pY, "Pacman", "MarbleBlue"));
 
                     }
-                    else if (node.Good == typeGoodies.PUMPKIN)
+                    else if (node.Good == typeGoodies.Speed)
                     {
                         listGoodies.Add(new EditGoodies(new Vector3(0.5f, 0.5f, 0.5f),
-                             node.Position, Axis.Y, "Pacman", "MarbleViolet"));
+                             node.Position, Axis.pY, "Pacman", "MarbleViolet"));
 
                     }
-                    else if (node.Good == typeGoodies.DICE)
+                    else if (node.Good == typeGoodies.SlowGhost)
                     {
                         listGoodies.Add(new EditGoodies(new Vector3(0.5f, 0.5f, 0.5f),
-                             node.Position, Axis.Y, "Pacman", "MarbleOrange"));
+                             node.Position, Axis.pY, "Pacman", "MarbleOrange"));
                     }
-                    else if (node.Good == typeGoodies.WITCH)
+                    else if (node.Good == typeGoodies.Dead)
                     {
                         listGoodies.Add(new EditGoodies(new Vector3(0.5f, 0.5f, 0.5f),
-                             node.Position, Axis.Y, "Pacman", "MarbleBlack"));
+                             node.Position, Axis.pY, "Pacman", "MarbleBlack"));
 
                     }
                 }
@@ -620,12 +620,12 @@ namespace ElriRen
                     // The modulo wraps the shortcut index into the color table. For example, index
                     // 7 with 5 colors uses color 2.
                     Color col = Global.colorShorcut[node.shortcut.Index % Global.colorShorcut.GetLength(0)];
-                    listShortcut.Add(new CubeShortcut(node.Position, 0.8f, col));
+                    listShortcut.Add(new CubeDeco(node.Position, 0.8f, col));
                 }
             }
             // Buffers are created in a second pass, once every cube exists, using this control's
             // device.
-            foreach (CubeShortcut cs in listShortcut)
+            foreach (CubeDeco cs in listShortcut)
             {
                 cs.InitializePrimitive(GraphicsDevice);
             }
@@ -668,7 +668,7 @@ namespace ElriRen
                         scale = new Vector3(4f, 2f, 4f);
                         break;
                 }
-                ListActors.Add(new EditActor(scale, acteur.Start, acteur.Direction, name, textName));
+                ListActors.Add(new EditGoodies(scale, acteur.Start, acteur.Direction, name, textName));
             }
         }
 

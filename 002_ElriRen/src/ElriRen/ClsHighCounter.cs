@@ -7,10 +7,8 @@ namespace ElriRen {
         private int m_nbr;
         private double m_cumul;
 
-        [DllImport("kernel32.dll")]
-        private static extern short QueryPerformanceCounter(ref long x);
-        [DllImport("kernel32.dll")]
-        private static extern short QueryPerformanceFrequency(ref long x);
+        private static short QueryPerformanceCounter(ref long x) { x = System.Diagnostics.Stopwatch.GetTimestamp(); return 1; }
+        private static short QueryPerformanceFrequency(ref long x) { x = System.Diagnostics.Stopwatch.Frequency; return 1; }
 
         public ClsHighCounter() {
             // Reset also records the start tick.

@@ -62,7 +62,7 @@ namespace ElriRen
         private Maze CurrentMaze;
         private DefMaze XmlMaze;
 
-        private Axis2D AxeFromStart = Axis2D.Zero;
+        private Axis2D AxeFromStart = Axis2D.None;
 
         private SpriteFont timeFont, debugFont, LittleBoldFont;
         private TimeSpan gameTime;
@@ -408,7 +408,7 @@ namespace ElriRen
                         // The stored countdown direction is consumed exactly once and then
                         // cleared, so it cannot override later input.
                         pacman.InputAxe2D = AxeFromStart;
-                        AxeFromStart = Axis2D.Zero;
+                        AxeFromStart = Axis2D.None;
 
                         if (input.Gestures.Count > 0)
                         {
@@ -453,23 +453,23 @@ namespace ElriRen
             PlayerIndex playerIndex;
             if (input.IsNewKeyPress(Keys.Right, null, out playerIndex))
             {
-                pacman.InputAxe2D = Axis2D.Right;
+                pacman.InputAxe2D = Axis2D.pX;
             }
             if (input.IsNewKeyPress(Keys.Left, null, out playerIndex))
             {
-                pacman.InputAxe2D = Axis2D.Left;
+                pacman.InputAxe2D = Axis2D.mX;
             }
             if (input.IsNewKeyPress(Keys.Down, null, out playerIndex))
             {
-                pacman.InputAxe2D = Axis2D.Front;
+                pacman.InputAxe2D = Axis2D.mY;
             }
             if (input.IsNewKeyPress(Keys.Up, null, out playerIndex))
             {
-                pacman.InputAxe2D = Axis2D.Back;
+                pacman.InputAxe2D = Axis2D.pY;
             }
             if (input.IsNewKeyPress(Keys.Space, null, out playerIndex))
             {
-                pacman.InputAxe2D = Axis2D.Stop;
+                pacman.InputAxe2D = Axis2D.Inv;
             }
 
             if (input.IsNewKeyPress(Keys.PageDown, null, out playerIndex))
@@ -505,25 +505,25 @@ namespace ElriRen
                 {
                     if (gesture.Delta.X > 0)
                     {
-                        pacman.InputAxe2D = Axis2D.Right;
+                        pacman.InputAxe2D = Axis2D.pX;
                     }
                     else
                     {
-                        pacman.InputAxe2D = Axis2D.Left;
+                        pacman.InputAxe2D = Axis2D.mX;
                     }
                 }
                 else
                 {
                     if (gesture.Delta.Y > 0)
                     {
-                        pacman.InputAxe2D = Axis2D.Front;
+                        pacman.InputAxe2D = Axis2D.mY;
                     }
                     else
                     {
-                        pacman.InputAxe2D = Axis2D.Back;
+                        pacman.InputAxe2D = Axis2D.pY;
                     }
                 }
-                if (pacman.InputAxe2D != Axis2D.Zero)
+                if (pacman.InputAxe2D != Axis2D.None)
                 {
                     AudioManager.PlaySound("joystick");
                 }
@@ -556,7 +556,7 @@ namespace ElriRen
             }
             else if (gesture.GestureType == GestureType.Tap)
             {
-                pacman.InputAxe2D = Axis2D.Stop;
+                pacman.InputAxe2D = Axis2D.Inv;
                 AudioManager.PlaySound("back");
             }
         }
@@ -1132,19 +1132,19 @@ namespace ElriRen
 
             spriteBatchJoy.Begin();
             Rectangle rect = new Rectangle(0, 0, Global.joyViewport.Width, Global.joyViewport.Height);
-            if (axe == Axis2D.Right)
+            if (axe == Axis2D.pX)
             {
                 spriteBatchJoy.Draw(texJoyRight, rect, Color.White);
             }
-            else if (axe == Axis2D.Left)
+            else if (axe == Axis2D.mX)
             {
                 spriteBatchJoy.Draw(texJoyLeft, rect, Color.White);
             }
-            else if (axe == Axis2D.Back)
+            else if (axe == Axis2D.pY)
             {
                 spriteBatchJoy.Draw(texJoyUp, rect, Color.White);
             }
-            else if (axe == Axis2D.Front)
+            else if (axe == Axis2D.mY)
             {
                 spriteBatchJoy.Draw(texJoyDown, rect, Color.White);
             }

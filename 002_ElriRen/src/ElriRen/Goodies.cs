@@ -32,7 +32,7 @@ namespace ElriRen
 
         public Matrix OriginalWorldTransforms = Matrix.Identity;
 
-        public CubeGoodies goodiesCube;
+        public CubeDeco goodiesCube;
         private BasicEffect basicEffect;
 
         public Maze Maze
@@ -63,7 +63,7 @@ namespace ElriRen
             this.Scale = scale;
             this.Position = position;
             // The cube is built at the origin and placed by the world matrix when drawn.
-            this.goodiesCube = new CubeGoodies(Vector3.Zero, size, color);
+            this.goodiesCube = new CubeDeco(Vector3.Zero, size, color);
 
 
         }

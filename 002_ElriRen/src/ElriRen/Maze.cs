@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 
-using ElriRen.P3D;
 
 namespace ElriRen
 {
@@ -85,7 +84,7 @@ namespace ElriRen
 
                             // totalGoodies is only increased here and never reset, so the count
                             // adds to whatever the screen already holds.
-                            if (myDefNode.Good == typeGoodies.Goodies)
+                            if (myDefNode.Good == typeGoodies.Dot)
                                 gamePlayScreen.totalGoodies++;
 
                         }
@@ -128,7 +127,7 @@ namespace ElriRen
                     for (int k = 0; k < this.Dimension; k++)
                     {
                         DefNode myDefNode = pDefMaze.Nodes[i, j, k];
-                        if (myDefNode != null && myDefNode.Good != typeGoodies.Goodies)
+                        if (myDefNode != null && myDefNode.Good != typeGoodies.Dot)
                             this.Nodes[i, j, k].CreateGoodies(this.game, myDefNode.Good);
                     }
 
@@ -181,20 +180,20 @@ namespace ElriRen
             float Valeur=1;
             switch (axe)
             {
-                case Axis.X:
-                case Axis.MinusX:
+                case Axis.pX:
+                case Axis.mX:
 
                     Valeur = Math.Abs(position.X / this.SizeCell - (Convert.ToInt32(position.X / this.SizeCell)));
 
                     break;
 
-                case Axis.Y:
-                case Axis.MinusY:
+                case Axis.pY:
+                case Axis.mY:
                     Valeur = Math.Abs(position.Y / this.SizeCell - (Convert.ToInt32(position.Y / this.SizeCell)));
                     break;
 
-                case Axis.Z:
-                case Axis.MinusZ:
+                case Axis.pZ:
+                case Axis.mZ:
                     Valeur = Math.Abs(position.Z / this.SizeCell - (Convert.ToInt32(position.Z / this.SizeCell)));
                     break;
 

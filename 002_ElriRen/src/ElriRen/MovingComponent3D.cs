@@ -27,36 +27,36 @@ namespace ElriRen
 		{
 			switch (axe)
 			{
-				case Axis.AxeIpos:
+				case Axis.pX:
 					Direction = new Vector3(1.0f, 0.0f, 0.0f);
 					Up = new Vector3(0.0f, 1.0f, 0.0f);
 					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(0.0f, -1.0f, 0.0f), MathHelper.PiOver2);
 					break;
-				case Axis.AxeIneg:
+				case Axis.mX:
 					Direction = new Vector3(-1.0f, 0.0f, 0.0f);
 					Up = new Vector3(0.0f, 1.0f, 0.0f);
 					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(0.0f, -1.0f, 0.0f), -MathHelper.PiOver2);
 					break;
 
-				case Axis.AxeJpos:
+				case Axis.pY:
 					Direction = new Vector3(0.0f, 1.0f, 0.0f);
 					Up = new Vector3(1.0f, 0.0f, 0.0f);
 					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(1.0f, 0.0f, 0.0f), MathHelper.PiOver2);
 					break;
-				case Axis.AxeJneg:
+				case Axis.mY:
 					Direction = new Vector3(0.0f, -1.0f, 0.0f);
 					Up = new Vector3(1.0f, 0.0f, 0.0f);
 					QRotation = Quaternion.CreateFromAxisAngle(new Vector3(1.0f, 0.0f, 0.0f), -MathHelper.PiOver2);
 					break;
 
-				case Axis.AxeKpos:
+				case Axis.pZ:
 					Direction = new Vector3(0.0f, 0.0f, 1.0f);
 					Up = new Vector3(0.0f, 1.0f, 0.0f);
 					// Negating a quaternion leaves its rotation unchanged, so this is a half turn
 					// about Y.
 					QRotation = -Quaternion.Identity * Quaternion.CreateFromAxisAngle(new Vector3(0.0f, 1.0f, 0.0f), -(float)Math.PI);
 					break;
-				case Axis.AxeKneg:
+				case Axis.mZ:
 					Direction = new Vector3(0.0f, 0.0f, -1.0f);
 					Up = new Vector3(0.0f, 1.0f, 0.0f);
 					QRotation = Quaternion.Identity;
@@ -69,13 +69,13 @@ namespace ElriRen
 		/// </summary>
 		public Axis DirectionToAxis(ref Vector3 direction)
 		{
-			if (direction.X > 0.5f) { return Axis.AxeIpos; }
-			if (direction.Y > 0.5f) { return Axis.AxeJpos; }
-			if (direction.Z > 0.5f) { return Axis.AxeKpos; }
+			if (direction.X > 0.5f) { return Axis.pX; }
+			if (direction.Y > 0.5f) { return Axis.pY; }
+			if (direction.Z > 0.5f) { return Axis.pZ; }
 
-			if (direction.X < -0.5f) { return Axis.AxeIneg; }
-			if (direction.Y < -0.5f) { return Axis.AxeJneg; }
-			return Axis.AxeKneg;
+			if (direction.X < -0.5f) { return Axis.mX; }
+			if (direction.Y < -0.5f) { return Axis.mY; }
+			return Axis.mZ;
 		}
 		/// <summary>
 		/// This returns the shared list itself, or null for an unlisted axis.
@@ -85,12 +85,12 @@ namespace ElriRen
 			List<Axis> list = null; 
 			switch (axe)
 			{
-				case Axis.AxeIpos:
-				case Axis.AxeIneg: list = AxisXOpen; break;
-				case Axis.AxeJpos:
-				case Axis.AxeJneg: list = AxisYOpen; break;
-				case Axis.AxeKpos:
-				case Axis.AxeKneg: list = AxisZOpen; break;
+				case Axis.pX:
+				case Axis.mX: list = AxisXOpen; break;
+				case Axis.pY:
+				case Axis.mY: list = AxisYOpen; break;
+				case Axis.pZ:
+				case Axis.mZ: list = AxisZOpen; break;
 			}
 			return list;
 		}
@@ -153,23 +153,23 @@ namespace ElriRen
 		/// </summary>
 		public void Centrage()
 		{
-			if (CurrAxe3D == Axis.AxeIpos || CurrAxe3D == Axis.AxeIneg)
+			if (CurrAxe3D == Axis.pX || CurrAxe3D == Axis.mX)
 			{
 				Position.Y = Maze.CenterNode(CurrentJ);
 				Position.Z = Maze.CenterNode(CurrentK);
-				CurrAxeAbs = AxisAbs.AxeI;
+				CurrAxeAbs = AxisAbs.X;
 			}
-			if (CurrAxe3D == Axis.AxeJpos || CurrAxe3D == Axis.AxeJneg)
+			if (CurrAxe3D == Axis.pY || CurrAxe3D == Axis.mY)
 			{
 				Position.X = Maze.CenterNode(CurrentI);
 				Position.Z = Maze.CenterNode(CurrentK);
-				CurrAxeAbs = AxisAbs.AxeJ;
+				CurrAxeAbs = AxisAbs.Y;
 			}
-			if (CurrAxe3D == Axis.AxeKpos || CurrAxe3D == Axis.AxeKneg)
+			if (CurrAxe3D == Axis.pZ || CurrAxe3D == Axis.mZ)
 			{
 				Position.X = Maze.CenterNode(CurrentI);
 				Position.Y = Maze.CenterNode(CurrentJ);
-				CurrAxeAbs = AxisAbs.AxeK;
+				CurrAxeAbs = AxisAbs.Z;
 			}
 		}
 		/// <summary>

@@ -1,7 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using Zaltero3D;
-using XmlMaze;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace ElriRen
@@ -15,7 +13,7 @@ namespace ElriRen
         public typeGoodies Good;
         public Goodies modelGoodies;
         public MovingComponent3D modelMoving;
-        public CubeShortcut shortcut;
+        public CubeDeco shortcut;
         public Shortcut modelShortcut;
         public bool[] Wall = new bool[6];
         public Vector3 Position;
@@ -39,7 +37,7 @@ namespace ElriRen
                 // The modulo cycles shortcut indices through the palette, e.g. with 4 colours
                 // index 5 takes colour 1.
                 Color color = Global.colorShorcut[pShortcut.Index%Global.colorShorcut.GetLength(0)];
-                shortcut = new CubeShortcut(Position, (float)0.8, color); 
+                shortcut = new CubeDeco(Position, (float)0.8, color); 
                 shortcut.InitializePrimitive(game.GraphicsDevice);
             }
         }
@@ -48,32 +46,32 @@ namespace ElriRen
         { 
             // Types not listed below create no model.
             Good = type;
-            if(Good == typeGoodies.POMME)
+            if(Good == typeGoodies.Dot)
             {
                     modelGoodies = new Goodies(game, (float)0.08, "Pacman", "MarbleYellow", Position, (float)2.5, Color.Yellow);
                     modelGoodies.Initialize();
             }
-            else if(Good == typeGoodies.POMME95)
+            else if(Good == typeGoodies.Attack)
             {
                     modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleRed", Position, (float)1, Color.Red);
                     modelGoodies.Initialize();
             }
-            else if (Good == typeGoodies.POMME70)
+            else if (Good == typeGoodies.Life)
             {
                 modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleBlue", Position, (float)1, Color.Blue);
                 modelGoodies.Initialize();
             }
-            else if (Good == typeGoodies.POMME15)
+            else if (Good == typeGoodies.SlowGhost)
             {
                 modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleOrange", Position, (float)1, Color.Orange);
                 modelGoodies.Initialize();
             }
-            else if (Good == typeGoodies.POMME30)
+            else if (Good == typeGoodies.Speed)
             {
                 modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleViolet", Position, (float)1, Color.DarkViolet);
                 modelGoodies.Initialize();
             }
-            else if (Good == typeGoodies.POMMEMOINS95)
+            else if (Good == typeGoodies.Dead)
             {
                 modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleBlack", Position, (float)1, Color.DarkSlateGray);
                 modelGoodies.Initialize();

@@ -66,7 +66,7 @@ namespace ElriRen
             float x = Math.Abs(gamePlayScreen.RotationDevice.Y);
             float z = Math.Abs(gamePlayScreen.RotationDevice.X);
 
-            DeviceAxe2D = Axis2D.No;
+            DeviceAxe2D = Axis2D.None;
             //Toutes les demi-secondes on regarde si on test l'accéléromètre
             TimeNewDir += gameTime.ElapsedGameTime.TotalSeconds;
             TimeNewShort += gameTime.ElapsedGameTime.TotalSeconds;
@@ -82,33 +82,33 @@ namespace ElriRen
                     if (x > z)
                     {
                         if (gamePlayScreen.RotationDevice.Y < 0)
-                            DeviceAxe2D = Axis2D.Left;
+                            DeviceAxe2D = Axis2D.mX;
                         else
-                            DeviceAxe2D = Axis2D.Right;
+                            DeviceAxe2D = Axis2D.pX;
                     }
                     else
                     {
                         if (gamePlayScreen.RotationDevice.X < 0)
-                            DeviceAxe2D = Axis2D.Top;
+                            DeviceAxe2D = Axis2D.pY;
                         else
-                            DeviceAxe2D = Axis2D.Bot;
+                            DeviceAxe2D = Axis2D.mY;
                     }
                 }
                 else
                 {
                     if (FromInput == false)
-                        NextAxe2D = Axis2D.No;
+                        NextAxe2D = Axis2D.None;
                 }
             }   
 
             //Pour chaque changement de cap, le nouveau n'est validé que 
             // quand le pacman est au centre de la case et que le changement de direction est possible
-            if (InputAxe2D != Axis2D.No || DeviceAxe2D != Axis2D.No)
+            if (InputAxe2D != Axis2D.None || DeviceAxe2D != Axis2D.None)
             {
                 Quaternion QR;
                 // A back request reverses the hero at once, wherever it is, by rotating a half
                 // turn around Y. It does not wait for a cell centre.
-                if (InputAxe2D == Axis2D.Back)
+                if (InputAxe2D == Axis2D.Inv)
                 {
                     QRotation = QRotation * Quaternion.CreateFromAxisAngle(new Vector3(0, 1, 0), MathHelper.Pi);
                     // Forward is local -Z, so the heading is always derived from the orientation
@@ -116,16 +116,16 @@ namespace ElriRen
                     Direction = Vector3.Transform(new Vector3(0, 0, -1), QRotation);
                     CurrAxe3D = DirectionToAxis(ref Direction);
                     StopMove = false;
-                    NextAxe2D = Axis2D.No;
+                    NextAxe2D = Axis2D.None;
                 }
                 else
                 {
-                    if (InputAxe2D != Axis2D.No)
+                    if (InputAxe2D != Axis2D.None)
                     {
                         FromInput = true;
                         NextAxe2D = InputAxe2D;
                     }
-                    else if (DeviceAxe2D != Axis2D.No)
+                    else if (DeviceAxe2D != Axis2D.None)
                     {
                         FromInput = false;
                         NextAxe2D = DeviceAxe2D;
@@ -135,16 +135,16 @@ namespace ElriRen
                     // NextAxe2D is rebuilt from the current QRotation.
                     switch (NextAxe2D)
                     {
-                        case Axis2D.Left:
+                        case Axis2D.mX:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(0, -1, 0), MathHelper.PiOver2);
                             break;
-                        case Axis2D.Right:
+                        case Axis2D.pX:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(0, -1, 0), -MathHelper.PiOver2);
                             break;
-                        case Axis2D.Top:
+                        case Axis2D.pY:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(1, 0, 0), -MathHelper.PiOver2);
                             break;
-                        case Axis2D.Bot:
+                        case Axis2D.mY:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(1, 0, 0), MathHelper.PiOver2);
                             break;
                         default:
@@ -164,13 +164,13 @@ namespace ElriRen
             {
                 // Each goodie is consumed only once, by resetting Good to No and clearing its
                 // model.
-                if (CurrentNode.Good == typeGoodies.Dots)
+                if (CurrentNode.Good == typeGoodies.Dot)
                 {
                     // Random pitch between -0.15 and +0.149 (Next(300) gives 0..299, /1000), so
                     // repeated dot sounds vary.
                     float pitch = -0.15f + (float)(Global.Alea.Next(300)) / 1000f;
                     AudioManager.PlaySound("eat_dot" , pitch);
-                    CurrentNode.Good = typeGoodies.No;
+                    CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
                     gamePlayScreen.resteGoodies--;
                 }
@@ -179,7 +179,7 @@ namespace ElriRen
                     AudioManager.PlaySound("eat_life");
                     AudioManager.Vibrate(0.05f);
 
-                    CurrentNode.Good = typeGoodies.No;
+                    CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
                     gamePlayScreen.countLife++;
                     // The life count is capped at 5.
@@ -191,19 +191,19 @@ namespace ElriRen
                     AudioManager.PlaySound("eat_attack");
                     AudioManager.Vibrate(0.05f);
 
-                    CurrentNode.Good = typeGoodies.No;
+                    CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
                     gamePlayScreen.IsPacmanAttack = true;
                     gamePlayScreen.IsSlowGhost = false;
                     gamePlayScreen.IsSpeedPacman = false;
                     gamePlayScreen.pacmanAttackTime = TimeSpan.FromSeconds(15);
                 }
-                else if (CurrentNode.Good == typeGoodies.Slow)
+                else if (CurrentNode.Good == typeGoodies.SlowGhost)
                 {
                     AudioManager.PlaySound("eat_attack");
                     AudioManager.Vibrate(0.05f);
 
-                    CurrentNode.Good = typeGoodies.No;
+                    CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
                     gamePlayScreen.IsPacmanAttack = false;
                     gamePlayScreen.IsSlowGhost = true;
@@ -215,18 +215,18 @@ namespace ElriRen
                     AudioManager.PlaySound("eat_attack");
                     AudioManager.Vibrate(0.05f);
 
-                    CurrentNode.Good = typeGoodies.No;
+                    CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
                     gamePlayScreen.IsPacmanAttack = false;
                     gamePlayScreen.IsSlowGhost = false;
                     gamePlayScreen.IsSpeedPacman = true;
                     gamePlayScreen.pacmanSpeedTime = TimeSpan.FromSeconds(10);
                 }
-                else if (CurrentNode.Good == typeGoodies.Explode)
+                else if (CurrentNode.Good == typeGoodies.Dead)
                 {
                     gamePlayScreen.mcExplosionParticleSystem.Position(CurrentNode.Position);
                     gamePlayScreen.mcExplosionParticleSystem.Explode();
-                    CurrentNode.Good = typeGoodies.No;
+                    CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
                     gamePlayScreen.AllGhostSilence();
                     AudioManager.PlaySound("explode");
@@ -262,7 +262,7 @@ namespace ElriRen
                         // The queued turn is dropped because the heading now comes from the target
                         // shortcut.
                         InitDirection(shortcut.modelShortcut.Direction);
-                        NextAxe2D = Axis2D.No;
+                        NextAxe2D = Axis2D.None;
                         TimeNewShort = 0;
                         Matrix rotation = Matrix.CreateFromYawPitchRoll(gamePlayScreen.RotationDevice.Y, gamePlayScreen.RotationDevice.X, gamePlayScreen.RotationDevice.Z);
                         // The camera is snapped with factor 1 so it does not sweep visibly across
@@ -272,9 +272,9 @@ namespace ElriRen
                     }
                 }
                 // Si le prochain déplacement est OK, on le valide
-                if (NextAxe2D != Axis2D.No && !CurrentNode.Wall[(int)DirectionToAxis(ref NextDirection)])
+                if (NextAxe2D != Axis2D.None && !CurrentNode.Wall[(int)DirectionToAxis(ref NextDirection)])
                 {
-                    NextAxe2D = Axis2D.No;
+                    NextAxe2D = Axis2D.None;
                     QRotation = NextQRotation;
                     Direction = NextDirection;
                     CurrAxe3D = DirectionToAxis(ref Direction);
@@ -297,7 +297,7 @@ namespace ElriRen
                         AudioManager.PlaySound("wall");
                     }                    
                     StopMove = true;
-                    NextAxe2D = Axis2D.No;
+                    NextAxe2D = Axis2D.None;
                 }
                 else
                 {
@@ -370,12 +370,12 @@ namespace ElriRen
                         // Neighbours are offset by 1 unit, not by Maze.SizeCell.
                         switch (ax)
                         {
-                            case Axis.X: posnode += new Vector3(1, 0, 0); break;
-                            case Axis.XNeg: posnode += new Vector3(-1, 0, 0); break;
-                            case Axis.Y: posnode += new Vector3(0, 1, 0); break;
-                            case Axis.YNeg: posnode += new Vector3(0, -1, 0); break;
-                            case Axis.Z: posnode += new Vector3(0, 0, 1); break;
-                            case Axis.ZNeg: posnode += new Vector3(0, 0, -1); break;
+                            case Axis.pX: posnode += new Vector3(1, 0, 0); break;
+                            case Axis.mX: posnode += new Vector3(-1, 0, 0); break;
+                            case Axis.pY: posnode += new Vector3(0, 1, 0); break;
+                            case Axis.mY: posnode += new Vector3(0, -1, 0); break;
+                            case Axis.pZ: posnode += new Vector3(0, 0, 1); break;
+                            case Axis.mZ: posnode += new Vector3(0, 0, -1); break;
                         }
 
                         // Calculer la position du Node sur l'écran 2D pour trouver s'il est visible

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using GameManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ElriRen.Tests
+{
+    /// <summary>
+    /// One game for all tests, made and driven on a thread of its own: MonoGame wants every
+    /// graphics call on the thread that opened its window.
+    /// </summary>
+    public static class TestGame
+    {
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static global::ElriRen.ElriRen game;
+
+        static TestGame()
+        {
+            Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
+            ExceptionDispatchInfo failure = null;
+            var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    game = new global::ElriRen.ElriRen();
+                    game.RunOneFrame();
+                }
+                catch (Exception e)
+                {
+                    failure = ExceptionDispatchInfo.Capture(e);
+                }
+                ready.Set();
+                foreach (Action action in work.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            ready.Wait();
+            failure?.Throw();
+        }
+
+        /// <summary>Runs the action on the game's thread and waits for it.</summary>
+        public static void Run(Action<global::ElriRen.ElriRen> action)
+        {
+            ExceptionDispatchInfo failure = null;
+            var done = new ManualResetEventSlim();
+            work.Add(() =>
+            {
+                try { action(game); }
+                catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
+                done.Set();
+            });
+            done.Wait();
+            failure?.Throw();
+        }
+
+        public static T Run<T>(Func<global::ElriRen.ElriRen, T> func)
+        {
+            T result = default(T);
+            Run(g => { result = func(g); });
+            return result;
+        }
+
+        /// <summary>The game's screen manager (call on the game's thread).</summary>
+        public static ScreenManager Screens(global::ElriRen.ElriRen g)
+        {
+            return g.Components.OfType<ScreenManager>().First();
+        }
+
+        /// <summary>
+        /// A maze of the given dimension holding the listed cells (i, j, k), all walls set and no
+        /// goodie, with its Nodes grid filled, the way ReadXmlMaze leaves a loaded maze.
+        /// </summary>
+        public static DefMaze NewMaze(int dimension, params (int i, int j, int k)[] cells)
+        {
+            DefMaze maze = new DefMaze();
+            maze.Dimension = dimension;
+            maze.SizeCell = 1;
+            maze.Acteurs = new System.Collections.Generic.List<Acteur>();
+            maze.Nodes = new DefNode[dimension, dimension, dimension];
+            foreach (var c in cells)
+            {
+                DefNode node = new DefNode(c.i, c.j, c.k, 1, typeGoodies.None);
+                maze.ListNode.Add(node);
+                maze.Nodes[c.i, c.j, c.k] = node;
+            }
+            return maze;
+        }
+    }
+}
