@@ -124,8 +124,10 @@ namespace ElriRen
             Global.camEdit.m_projMatrix = Matrix.CreatePerspectiveFieldOfView(viewAngle, m_viewPort.AspectRatio, Global.m_nearPlane, Global.m_farPlane);
             // Starts the first frame's elapsed-time measurement from this point, not from zero.
             m_LastTimeUpdate = m_timer.Elapsed;
-            // Hook the idle event to constantly redraw our animation.
-            Application.Idle += delegate { Invalidate(); };
+            // Redraw our animation on a timer: under Mono, invalidating from Application.Idle
+            // starves every other message (input, timers, the other controls' paint).
+            Timer redraw = new Timer { Interval = 15, Enabled = true };
+            redraw.Tick += delegate { Invalidate(); };
 
             // The cursor starts centered so the first mouse deltas are small.
             Mouse.SetPosition(Width / 2, Height / 2);

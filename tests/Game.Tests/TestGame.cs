@@ -23,13 +23,14 @@ namespace ElriRen.Tests
         {
             Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
             ExceptionDispatchInfo failure = null;
+            global::ElriRen.ElriRen made = null;
             var ready = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
                 try
                 {
-                    game = new global::ElriRen.ElriRen();
-                    game.RunOneFrame();
+                    made = new global::ElriRen.ElriRen();
+                    made.RunOneFrame();
                 }
                 catch (Exception e)
                 {
@@ -44,6 +45,8 @@ namespace ElriRen.Tests
             thread.IsBackground = true;
             thread.Start();
             ready.Wait();
+            // Set here: the thread may not touch a static field while this constructor runs.
+            game = made;
             failure?.Throw();
         }
 

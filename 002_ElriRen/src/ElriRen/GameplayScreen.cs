@@ -177,6 +177,12 @@ namespace ElriRen
 
             InitializeCamera();
             InitializeMaze();
+            // The shipped level S1L1 is the training maze.
+            if (!Global.ModeUser && Path.GetFileName(Global.RunTestMaze) == "S1L1.b3d")
+            {
+                IsTraining = true;
+                ListPausePoint = Training.Steps();
+            }
             InitializeMarble();
             InitializeGhost();
 			skybox = new SkyBox();
@@ -615,6 +621,8 @@ namespace ElriRen
 
                         }
                         startScreenTime -= gameTime.ElapsedGameTime;
+                        samplesCalibration += Accelerometer.Reading;
+                        samplesCount++;
 
                         pacman.Base(gameTime);
                         foreach (Ghost g in Ghosts)
@@ -626,15 +634,17 @@ namespace ElriRen
                     {
                         IsStartScreen = false;
                         // Averages the accelerometer samples collected during the countdown into
-                        // the calibration offset. Nothing shown here increments samplesCount, so
-                        // when it is still 0 this is a float division of a zero vector by zero,
-                        // which yields NaN components rather than an exception.
+                        // the calibration offset; every countdown frame above adds one.
                         Global.accelerometerCalibrationData = samplesCalibration / samplesCount;
                     }
                 }
                 else
                 {
                     this.gameTime += gameTime.ElapsedGameTime;
+                    if (Global.UseAccelerometer)
+                    {
+                        RotationDevice = Accelerometer.Reading - Global.accelerometerCalibrationData;
+                    }
 
                     // The three power-up timers only count down while pacman is running. A death
                     // or ghost-eating animation therefore pauses them. Each flag is cleared on the
@@ -1259,6 +1269,10 @@ namespace ElriRen
         private void FinishCurrentGame()
         {
             IsGameActive = false;
+            if (IsPacmanWin)
+            {
+                HighScore.PutHighScore(Global.playerName, Score, gameTime);
+            }
 
             Global.m_Device.Viewport = Global.allViewport;
 
@@ -1271,6 +1285,11 @@ namespace ElriRen
             ScreenManager.AddScreen(new BackgroundScreen(), null);
             ScreenManager.AddScreen(new HighScoreScreen(Global.CurrentSeries, Global.CurrentLevel),
                 null);
+            // The scores shown are those of the level just won; the next one is opened after.
+            if (IsPacmanWin)
+            {
+                SelectAndLoadingScreen.UnlockNextLevel();
+            }
         }
 
         void PauseCurrentGame()

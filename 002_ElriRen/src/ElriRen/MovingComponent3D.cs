@@ -11,6 +11,18 @@ namespace ElriRen
 
 		public Maze Maze { get; set; }
 
+		/// <summary>
+		/// Each list holds the four axes across one travel axis: the sides a mover can turn to.
+		/// </summary>
+		public MovingComponent3D(GameplayScreen gamePlayScreen, string modelName, string textureName)
+			: base(gamePlayScreen, modelName, textureName)
+		{
+			this.gamePlayScreen = gamePlayScreen;
+			AxisXOpen = new List<Axis> { Axis.pY, Axis.mY, Axis.pZ, Axis.mZ };
+			AxisYOpen = new List<Axis> { Axis.pX, Axis.mX, Axis.pZ, Axis.mZ };
+			AxisZOpen = new List<Axis> { Axis.pX, Axis.mX, Axis.pY, Axis.mY };
+		}
+
 		#endregion
 
 		// Routine

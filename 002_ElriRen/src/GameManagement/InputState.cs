@@ -1,0 +1,159 @@
+#region Using Statements
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+#endregion
+
+namespace GameManagement
+{
+    /// <summary>
+    /// The keyboard, gamepad, mouse and touch input of this frame and of the frame before, read
+    /// once per frame by the ScreenManager and handed to the screen that has the focus.
+    /// </summary>
+    public class InputState
+    {
+        public const int MaxInputs = 4;
+
+        public readonly KeyboardState[] CurrentKeyboardStates = new KeyboardState[MaxInputs];
+        public readonly GamePadState[] CurrentGamePadStates = new GamePadState[MaxInputs];
+        public readonly KeyboardState[] LastKeyboardStates = new KeyboardState[MaxInputs];
+        public readonly GamePadState[] LastGamePadStates = new GamePadState[MaxInputs];
+
+        public MouseState CurrentMouseState;
+        public MouseState LastMouseState;
+
+        /// <summary>
+        /// The gestures the touch panel (or the mouse) produced this frame.
+        /// </summary>
+        public List<GestureSample> Gestures = new List<GestureSample>();
+
+        /// <summary>
+        /// Keeps this frame's states as the last ones and reads the new ones.
+        /// </summary>
+        public void Update()
+        {
+            // The desktop has one keyboard, which any player may use.
+            KeyboardState keyboard = Keyboard.GetState();
+            for (int i = 0; i < MaxInputs; i++)
+            {
+                LastKeyboardStates[i] = CurrentKeyboardStates[i];
+                LastGamePadStates[i] = CurrentGamePadStates[i];
+
+                CurrentKeyboardStates[i] = keyboard;
+                CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
+            }
+
+            LastMouseState = CurrentMouseState;
+            CurrentMouseState = Mouse.GetState();
+
+            Gestures.Clear();
+            while (TouchPanel.IsGestureAvailable)
+            {
+                Gestures.Add(TouchPanel.ReadGesture());
+            }
+        }
+
+        /// <summary>
+        /// True when the key went down this frame for the given player, or for any player when
+        /// controllingPlayer is null; playerIndex tells which one pressed it.
+        /// </summary>
+        public bool IsNewKeyPress(Keys key, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            if (controllingPlayer.HasValue)
+            {
+                playerIndex = controllingPlayer.Value;
+                int i = (int)playerIndex;
+                return CurrentKeyboardStates[i].IsKeyDown(key) && LastKeyboardStates[i].IsKeyUp(key);
+            }
+
+            for (int i = 0; i < MaxInputs; i++)
+            {
+                if (IsNewKeyPress(key, (PlayerIndex)i, out playerIndex))
+                    return true;
+            }
+            playerIndex = PlayerIndex.One;
+            return false;
+        }
+
+        /// <summary>
+        /// True when the gamepad button went down this frame, read like IsNewKeyPress.
+        /// </summary>
+        public bool IsNewButtonPress(Buttons button, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            if (controllingPlayer.HasValue)
+            {
+                playerIndex = controllingPlayer.Value;
+                int i = (int)playerIndex;
+                return CurrentGamePadStates[i].IsButtonDown(button) && LastGamePadStates[i].IsButtonUp(button);
+            }
+
+            for (int i = 0; i < MaxInputs; i++)
+            {
+                if (IsNewButtonPress(button, (PlayerIndex)i, out playerIndex))
+                    return true;
+            }
+            playerIndex = PlayerIndex.One;
+            return false;
+        }
+
+        /// <summary>
+        /// True when a left click ended this frame: the button was down and is now up, the moment
+        /// the touch panel turns the click into a tap.
+        /// </summary>
+        public bool IsNewMouseLeft()
+        {
+            return CurrentMouseState.LeftButton == ButtonState.Released &&
+                   LastMouseState.LeftButton == ButtonState.Pressed;
+        }
+
+        /// <summary>
+        /// Escape, or a gamepad's Back or Start.
+        /// </summary>
+        public bool IsPauseGame(PlayerIndex? controllingPlayer)
+        {
+            PlayerIndex playerIndex;
+            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+        }
+
+        /// <summary>
+        /// Enter or Space, or a gamepad's A or Start.
+        /// </summary>
+        public bool IsMenuSelect(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            return IsNewKeyPress(Keys.Enter, controllingPlayer, out playerIndex) ||
+                   IsNewKeyPress(Keys.Space, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.A, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+        }
+
+        /// <summary>
+        /// Escape, or a gamepad's B or Back.
+        /// </summary>
+        public bool IsMenuCancel(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.B, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex);
+        }
+
+        public bool IsMenuUp(PlayerIndex? controllingPlayer)
+        {
+            PlayerIndex playerIndex;
+            return IsNewKeyPress(Keys.Up, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.DPadUp, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.LeftThumbstickUp, controllingPlayer, out playerIndex);
+        }
+
+        public bool IsMenuDown(PlayerIndex? controllingPlayer)
+        {
+            PlayerIndex playerIndex;
+            return IsNewKeyPress(Keys.Down, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.DPadDown, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(Buttons.LeftThumbstickDown, controllingPlayer, out playerIndex);
+        }
+    }
+}

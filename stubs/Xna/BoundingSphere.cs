@@ -1,0 +1,9 @@
+// Stand-in for Microsoft.Xna.Framework.BoundingSphere (XNA 4.0) for the editor on Mono.
+namespace Microsoft.Xna.Framework
+{
+    public struct BoundingSphere
+    {
+        public Vector3 Center;
+        public float Radius;
+    }
+}

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+namespace ElriRen.Tests
+{
+    public class BuildMazeTests
+    {
+        /// <summary>The wall textures t1, t2, … as GameplayScreen loads them before any maze.</summary>
+        internal static void WallTextures(global::ElriRen.ElriRen g)
+        {
+            if (Global.wallTexture == null)
+            {
+                Global.wallTexture = new List<Texture2D>();
+                try
+                {
+                    for (int i = 1; ; i++)
+                        Global.wallTexture.Add(g.Content.Load<Texture2D>("Textures\\Wall\\t" + i));
+                }
+                catch (Microsoft.Xna.Framework.Content.ContentLoadException)
+                {
+                }
+            }
+        }
+
+        [Fact]
+        public void WallsOpenBetweenNeighboursAndCubesCountTheClosedSides()
+        {
+            TestGame.Run(g =>
+            {
+                WallTextures(g);
+                DefMaze maze = TestGame.NewMaze(3, (0, 0, 0), (1, 0, 0));
+                DefNode a = maze.Nodes[0, 0, 0], b = maze.Nodes[1, 0, 0];
+                b.IndexTexture = 1;
+                b.Face[(int)Axis.pY] = typeFace.Window1;
+                new BuildMaze(maze).BuildWalls(maze);
+
+                Assert.Equal(new[] { false, true, true, true, true, true }, a.Wall);
+                Assert.Equal(new[] { true, true, true, false, true, true }, b.Wall);
+
+                BuildCubes cubes = new BuildCubes();
+                cubes.AddCube(a, maze.SizeCell, Microsoft.Xna.Framework.Color.White);
+                cubes.AddCube(b, maze.SizeCell, Microsoft.Xna.Framework.Color.White);
+                cubes.InitializePrimitive();
+                // a: 5 squares of 2 triangles; b: 4 squares and a window frame of 4 strips.
+                Assert.Equal(10, cubes.countTriangles[0]);
+                Assert.Equal(16, cubes.countTriangles[1]);
+            });
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using GameManagement;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace ElriRen.Tests
+{
+    public class ScreenManagerTests
+    {
+        class Probe : BaseScreen
+        {
+            public bool Loaded, Unloaded, GotInput, OtherHasFocus, Covered;
+
+            public Probe(double offSeconds)
+            {
+                TransitionOffTime = TimeSpan.FromSeconds(offSeconds);
+            }
+
+            public override void LoadContent() { Loaded = true; }
+            public override void UnloadContent() { Unloaded = true; }
+            public override void HandleInput(InputState input) { GotInput = true; }
+
+            public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
+            {
+                GotInput = false;
+                OtherHasFocus = otherScreenHasFocus;
+                Covered = coveredByOtherScreen;
+                base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+            }
+        }
+
+        class Menu : MenuScreen
+        {
+            public Menu(EventHandler<PlayerIndexEventArgs> play)
+                : base("")
+            {
+                AddEntry("Play", play);
+            }
+        }
+
+        [Fact]
+        public void OnlyTheTopScreenTakesInputAndAnExitedScreenGoesAfterItsTransition()
+        {
+            TestGame.Run(g =>
+            {
+                ScreenManager manager = new ScreenManager(g);
+                Probe bottom = new Probe(0), top = new Probe(0.05);
+                // Added before the manager has its content, as ElriRen's constructor does.
+                manager.AddScreen(bottom, null);
+                Assert.False(bottom.Loaded);
+                manager.Initialize();
+                Assert.True(bottom.Loaded);
+                manager.AddScreen(top, null);
+                GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(33));
+
+                manager.Update(frame);
+                Assert.True(top.GotInput);
+                Assert.False(top.Covered);
+                Assert.False(bottom.GotInput);
+                Assert.True(bottom.OtherHasFocus && bottom.Covered);
+                BaseScreen[] screens = manager.GetScreens();
+                Assert.Equal(new BaseScreen[] { bottom, top }, screens);
+                screens[0] = null;
+                Assert.Same(bottom, manager.GetScreens()[0]);
+
+                // 33 of the 50 ms off transition: the top stays, but the input goes below.
+                top.ExitScreen();
+                manager.Update(frame);
+                Assert.Equal(ScreenState.TransitionOff, top.ScreenState);
+                Assert.Equal(2, manager.GetScreens().Length);
+                Assert.True(bottom.GotInput);
+
+                manager.Update(frame);
+                Assert.Equal(new BaseScreen[] { bottom }, manager.GetScreens());
+                Assert.True(top.Unloaded);
+            });
+        }
+
+        [Fact]
+        public void EnterRaisesTheChosenEntrysSelectedOncePerPress()
+        {
+            PlayerIndexEventArgs chosen = null;
+            Menu menu = new Menu((sender, e) => chosen = e);
+            InputState input = new InputState();
+            input.CurrentKeyboardStates[0] = new KeyboardState(Keys.Enter);
+
+            menu.HandleInput(input);
+            Assert.Equal(PlayerIndex.One, chosen.PlayerIndex);
+
+            // Enter still held on the next frame is no new press.
+            chosen = null;
+            input.LastKeyboardStates[0] = input.CurrentKeyboardStates[0];
+            menu.HandleInput(input);
+            Assert.Null(chosen);
+        }
+    }
+}
