@@ -29,6 +29,9 @@ namespace GameManagement
         /// </summary>
         public List<GestureSample> Gestures = new List<GestureSample>();
 
+        Vector2 pressPosition;
+        long pressTicks;
+
         /// <summary>
         /// Keeps this frame's states as the last ones and reads the new ones.
         /// </summary>
@@ -52,6 +55,35 @@ namespace GameManagement
             while (TouchPanel.IsGestureAvailable)
             {
                 Gestures.Add(TouchPanel.ReadGesture());
+            }
+            MouseGestures();
+        }
+
+        /// <summary>
+        /// MonoGame's desktop build makes no gestures from the mouse: a click makes a tap, a drag
+        /// a flick whose Delta is the drag's speed in pixels per second.
+        /// </summary>
+        void MouseGestures()
+        {
+            Vector2 position = new Vector2(CurrentMouseState.X, CurrentMouseState.Y);
+            if (CurrentMouseState.LeftButton == ButtonState.Pressed && LastMouseState.LeftButton == ButtonState.Released)
+            {
+                pressPosition = position;
+                pressTicks = DateTime.UtcNow.Ticks;
+            }
+            else if (IsNewMouseLeft() && Gestures.Count == 0)
+            {
+                Vector2 drag = position - pressPosition;
+                if (drag.Length() < 20)
+                {
+                    if ((TouchPanel.EnabledGestures & GestureType.Tap) != 0)
+                        Gestures.Add(new GestureSample(GestureType.Tap, TimeSpan.Zero, position, Vector2.Zero, Vector2.Zero, Vector2.Zero));
+                }
+                else if ((TouchPanel.EnabledGestures & GestureType.Flick) != 0)
+                {
+                    float seconds = Math.Max((float)TimeSpan.FromTicks(DateTime.UtcNow.Ticks - pressTicks).TotalSeconds, 0.001f);
+                    Gestures.Add(new GestureSample(GestureType.Flick, TimeSpan.Zero, Vector2.Zero, Vector2.Zero, drag / seconds, Vector2.Zero));
+                }
             }
         }
 
