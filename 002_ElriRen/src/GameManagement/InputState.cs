@@ -132,7 +132,7 @@ namespace GameManagement
 
         /// <summary>
         /// True when a left click ended this frame: the button was down and is now up, the moment
-        /// the touch panel turns the click into a tap.
+        /// a click becomes a tap.
         /// </summary>
         public bool IsNewMouseLeft()
         {

@@ -42,7 +42,8 @@ namespace GameManagement
 
         public override void Initialize()
         {
-            // Mouse presses make taps and flicks, as a finger would on a phone.
+            // Mouse presses make taps and flicks, as a finger would on a phone (MonoGame's desktop
+            // build ignores this switch: InputState then makes them).
             TouchPanel.EnableMouseGestures = true;
 
             base.Initialize();
