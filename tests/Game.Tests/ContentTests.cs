@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework.Audio;
@@ -9,12 +10,12 @@ namespace ElriRen.Tests
 {
     public class ContentTests
     {
-        static IEnumerable<object[]> Of(string kind, string folder, params string[] names)
+        static IEnumerable<(string kind, string asset)> Of(string kind, string folder, params string[] names)
         {
-            return names.Select(n => new object[] { kind, folder + n });
+            return names.Select(n => (kind, folder + n));
         }
 
-        public static IEnumerable<object[]> Assets()
+        static IEnumerable<(string kind, string asset)> Assets()
         {
             string[] skies = { "autumn", "brightday2", "grandcanyon", "hills", "mars", "sahara", "snow", "terrain" };
             string[] faces = { "front", "back", "left", "right", "top", "bottom" };
@@ -32,22 +33,30 @@ namespace ElriRen.Tests
                 .Concat(Of("song", @"Music\", "Track1"));
         }
 
-        [Theory]
-        [MemberData(nameof(Assets))]
-        public void EveryAssetTheCodeLoadsIsBuilt(string kind, string asset)
+        [Fact]
+        public void EveryAssetTheCodeLoadsIsBuilt()
         {
-            object loaded = TestGame.Run<object>(g =>
+            TestGame.Run(g =>
             {
-                switch (kind)
+                foreach (var (kind, asset) in Assets())
                 {
-                    case "font": return g.Content.Load<SpriteFont>(asset);
-                    case "model": return g.Content.Load<Model>(asset);
-                    case "sound": return g.Content.Load<SoundEffect>(asset);
-                    case "song": return g.Content.Load<Song>(asset);
-                    default: return g.Content.Load<Texture2D>(asset);
+                    try
+                    {
+                        switch (kind)
+                        {
+                            case "font": g.Content.Load<SpriteFont>(asset); break;
+                            case "model": g.Content.Load<Model>(asset); break;
+                            case "sound": g.Content.Load<SoundEffect>(asset); break;
+                            case "song": g.Content.Load<Song>(asset); break;
+                            default: g.Content.Load<Texture2D>(asset); break;
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Assert.Fail(asset + ": " + e.Message);
+                    }
                 }
             });
-            Assert.NotNull(loaded);
         }
     }
 }

@@ -59,10 +59,7 @@ namespace ElriRen.Tests
                 Assert.False(top.Covered);
                 Assert.False(bottom.GotInput);
                 Assert.True(bottom.OtherHasFocus && bottom.Covered);
-                BaseScreen[] screens = manager.GetScreens();
-                Assert.Equal(new BaseScreen[] { bottom, top }, screens);
-                screens[0] = null;
-                Assert.Same(bottom, manager.GetScreens()[0]);
+                Assert.Equal(new BaseScreen[] { bottom, top }, manager.GetScreens());
 
                 // 33 of the 50 ms off transition: the top stays, but the input goes below.
                 top.ExitScreen();

@@ -46,20 +46,6 @@ namespace GameManagement
         /// </summary>
         public bool IsExiting { get; protected set; }
 
-        /// <summary>
-        /// True when the screen is on (or coming on) and no other screen has the focus.
-        /// </summary>
-        public bool IsActive
-        {
-            get
-            {
-                return !otherScreenHasFocus &&
-                       (ScreenState == ScreenState.TransitionOn || ScreenState == ScreenState.Active);
-            }
-        }
-
-        bool otherScreenHasFocus;
-
         public ScreenManager ScreenManager { get; set; }
 
         /// <summary>
@@ -86,7 +72,6 @@ namespace GameManagement
         /// </summary>
         public virtual void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            this.otherScreenHasFocus = otherScreenHasFocus;
 
             if (IsExiting)
             {

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 namespace GameManagement
 {
     /// <summary>
-    /// The keyboard, gamepad, mouse and touch input of this frame and of the frame before, read
+    /// The keyboard, mouse and touch input of this frame and of the frame before, read
     /// once per frame by the ScreenManager and handed to the screen that has the focus.
     /// </summary>
     public class InputState
@@ -17,9 +17,7 @@ namespace GameManagement
         public const int MaxInputs = 4;
 
         public readonly KeyboardState[] CurrentKeyboardStates = new KeyboardState[MaxInputs];
-        public readonly GamePadState[] CurrentGamePadStates = new GamePadState[MaxInputs];
         public readonly KeyboardState[] LastKeyboardStates = new KeyboardState[MaxInputs];
-        public readonly GamePadState[] LastGamePadStates = new GamePadState[MaxInputs];
 
         public MouseState CurrentMouseState;
         public MouseState LastMouseState;
@@ -42,10 +40,7 @@ namespace GameManagement
             for (int i = 0; i < MaxInputs; i++)
             {
                 LastKeyboardStates[i] = CurrentKeyboardStates[i];
-                LastGamePadStates[i] = CurrentGamePadStates[i];
-
                 CurrentKeyboardStates[i] = keyboard;
-                CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
             }
 
             LastMouseState = CurrentMouseState;
@@ -110,27 +105,6 @@ namespace GameManagement
         }
 
         /// <summary>
-        /// True when the gamepad button went down this frame, read like IsNewKeyPress.
-        /// </summary>
-        public bool IsNewButtonPress(Buttons button, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
-        {
-            if (controllingPlayer.HasValue)
-            {
-                playerIndex = controllingPlayer.Value;
-                int i = (int)playerIndex;
-                return CurrentGamePadStates[i].IsButtonDown(button) && LastGamePadStates[i].IsButtonUp(button);
-            }
-
-            for (int i = 0; i < MaxInputs; i++)
-            {
-                if (IsNewButtonPress(button, (PlayerIndex)i, out playerIndex))
-                    return true;
-            }
-            playerIndex = PlayerIndex.One;
-            return false;
-        }
-
-        /// <summary>
         /// True when a left click ended this frame: the button was down and is now up, the moment
         /// a click becomes a tap.
         /// </summary>
@@ -141,51 +115,41 @@ namespace GameManagement
         }
 
         /// <summary>
-        /// Escape, or a gamepad's Back or Start.
+        /// Escape.
         /// </summary>
         public bool IsPauseGame(PlayerIndex? controllingPlayer)
         {
             PlayerIndex playerIndex;
-            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex);
         }
 
         /// <summary>
-        /// Enter or Space, or a gamepad's A or Start.
+        /// Enter or Space.
         /// </summary>
         public bool IsMenuSelect(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
             return IsNewKeyPress(Keys.Enter, controllingPlayer, out playerIndex) ||
-                   IsNewKeyPress(Keys.Space, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.A, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+                   IsNewKeyPress(Keys.Space, controllingPlayer, out playerIndex);
         }
 
         /// <summary>
-        /// Escape, or a gamepad's B or Back.
+        /// Escape.
         /// </summary>
         public bool IsMenuCancel(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.B, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex);
+            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuUp(PlayerIndex? controllingPlayer)
         {
             PlayerIndex playerIndex;
-            return IsNewKeyPress(Keys.Up, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.DPadUp, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.LeftThumbstickUp, controllingPlayer, out playerIndex);
+            return IsNewKeyPress(Keys.Up, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuDown(PlayerIndex? controllingPlayer)
         {
             PlayerIndex playerIndex;
-            return IsNewKeyPress(Keys.Down, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.DPadDown, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.LeftThumbstickDown, controllingPlayer, out playerIndex);
+            return IsNewKeyPress(Keys.Down, controllingPlayer, out playerIndex);
         }
     }
 }

@@ -40,15 +40,6 @@ namespace GameManagement
         {
         }
 
-        public override void Initialize()
-        {
-            // Mouse presses make taps and flicks, as a finger would on a phone (MonoGame's desktop
-            // build ignores this switch: InputState then makes them).
-            TouchPanel.EnableMouseGestures = true;
-
-            base.Initialize();
-        }
-
         /// <summary>
         /// Loads the shared content, then that of the screens added before the device existed.
         /// </summary>
