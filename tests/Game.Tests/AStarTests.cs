@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Astar;
-using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace ElriRen.Tests
@@ -10,19 +9,8 @@ namespace ElriRen.Tests
     {
         static Maze Build(global::ElriRen.ElriRen g, params (int i, int j, int k)[] cells)
         {
-            GameplayScreen screen = new GameplayScreen();
-            screen.ScreenManager = TestGame.Screens(g);
-            // The game loads the wall textures before its first maze; this one needs none.
-            List<Texture2D> walls = Global.wallTexture;
-            Global.wallTexture = walls ?? new List<Texture2D>();
-            try
-            {
-                return new Maze(screen, TestGame.NewMaze(3, cells));
-            }
-            finally
-            {
-                Global.wallTexture = walls;
-            }
+            DefMaze def = TestGame.NewMaze(3, cells);
+            return new Maze(TestGame.Play(g, def), def);
         }
 
         static string Cells(IEnumerable<Node> nodes)

@@ -1,9 +1,6 @@
 using System;
-using System.IO;
-using System.Xml;
 using GameManagement;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content.Pipeline.Serialization.Intermediate;
 using Xunit;
 using Sensor = Microsoft.Devices.Sensors.Accelerometer;
 
@@ -19,16 +16,9 @@ namespace ElriRen.Tests
             // A corridor along +X with the hero at its start; the dot keeps the level from being won.
             DefMaze def = TestGame.NewMaze(3, (0, 0, 0), (1, 0, 0), (2, 0, 0));
             def.Nodes[2, 0, 0].Good = typeGoodies.Dot;
-            def.skyBoxName = "hills";
             def.Acteurs.Add(new Acteur(Vector3.Zero, Axis.pX, (int)GameObject.ActeurType.Pacman, 1));
-            string file = Path.Combine(Path.GetTempPath(), "AccelerometerTests.b3d");
-            using (XmlWriter writer = XmlWriter.Create(file))
-            {
-                IntermediateSerializer.Serialize(writer, def, null);
-            }
             string oldMaze = Global.RunTestMaze;
             bool oldUse = Global.UseAccelerometer;
-            Global.RunTestMaze = file;
             Global.UseAccelerometer = useAccelerometer;
             // Held tilted forward through the countdown, then tilted left from there: uncalibrated,
             // the forward tilt would be the larger and ask for a turn down.
@@ -37,12 +27,7 @@ namespace ElriRen.Tests
             {
                 Axis2D queued = TestGame.Run(g =>
                 {
-                    GameplayScreen screen = new GameplayScreen();
-                    screen.ScreenManager = TestGame.Screens(g);
-                    screen.LoadAssets();
-                    screen.LoadContent();
-                    // No turn queued (the field itself starts at the enum's first value, pX).
-                    screen.pacman.NextAxe2D = Axis2D.None;
+                    GameplayScreen screen = TestGame.Play(g, def);
                     GameTime second = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1));
                     while (screen.IsStartScreen)
                     {

@@ -1,35 +1,17 @@
-using System.Collections.Generic;
-using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace ElriRen.Tests
 {
     public class BuildMazeTests
     {
-        /// <summary>The wall textures t1, t2, … as GameplayScreen loads them before any maze.</summary>
-        internal static void WallTextures(global::ElriRen.ElriRen g)
-        {
-            if (Global.wallTexture == null)
-            {
-                Global.wallTexture = new List<Texture2D>();
-                try
-                {
-                    for (int i = 1; ; i++)
-                        Global.wallTexture.Add(g.Content.Load<Texture2D>("Textures\\Wall\\t" + i));
-                }
-                catch (Microsoft.Xna.Framework.Content.ContentLoadException)
-                {
-                }
-            }
-        }
-
         [Fact]
         public void WallsOpenBetweenNeighboursAndCubesCountTheClosedSides()
         {
             TestGame.Run(g =>
             {
-                WallTextures(g);
                 DefMaze maze = TestGame.NewMaze(3, (0, 0, 0), (1, 0, 0));
+                // With the wall textures, as the game loads them.
+                TestGame.Play(g, maze);
                 DefNode a = maze.Nodes[0, 0, 0], b = maze.Nodes[1, 0, 0];
                 b.IndexTexture = 1;
                 b.Face[(int)Axis.pY] = typeFace.Window1;

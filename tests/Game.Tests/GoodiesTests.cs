@@ -17,13 +17,8 @@ namespace ElriRen.Tests
         {
             TestGame.Run(g =>
             {
-                BuildMazeTests.WallTextures(g);
-                GameplayScreen screen = new GameplayScreen();
-                screen.ScreenManager = TestGame.Screens(g);
-                screen.LoadContent();
-                Global.camFollow = new CamFollow(g, g.GraphicsDevice);
-                Global.camFollow.Initialize();
                 DefMaze def = TestGame.NewMaze(3, (0, 0, 0), (1, 0, 0));
+                GameplayScreen screen = TestGame.Play(g, def);
                 def.Nodes[0, 0, 0].Good = good;
                 Maze maze = new Maze(screen, def);
                 PacMan pacman = new PacMan(screen, new Acteur(Vector3.Zero, Axis.pX, 0, 1));
@@ -52,10 +47,8 @@ namespace ElriRen.Tests
         {
             TestGame.Run(g =>
             {
-                BuildMazeTests.WallTextures(g);
-                GameplayScreen screen = new GameplayScreen();
-                screen.ScreenManager = TestGame.Screens(g);
-                Maze maze = new Maze(screen, TestGame.NewMaze(3, (1, 2, 0)));
+                DefMaze def = TestGame.NewMaze(3, (1, 2, 0));
+                Maze maze = new Maze(TestGame.Play(g, def), def);
                 Vector3 position = new Vector3(1.3f, 2f, 0f);
 
                 Assert.False(maze.IsCenterNode(ref position, Axis.mX));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -63,18 +64,24 @@ namespace ElriRen.Tests
             Assert.Equal((2, 1), (Global.CurrentSeries, Global.CurrentLevel));
         }
 
-        [Fact]
-        public void AWonGameRecordsTheScoreAndOpensTheNextLevel()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AWonChosenLevelOpensTheNextAndOnlyAGameLevelKeepsTheScore(bool userLevel)
         {
             TestGame.Run(g =>
             {
                 OnlyFirstLevelOpen();
                 Global.CurrentLevel = 2;
-                Array.Clear(Global.GameLevelExist);
-                Global.GameLevelExist[0, 1] = Global.GameLevelExist[0, 2] = true;
                 Global.playerName = "Tester";
                 HighScore.HighScores = new List<HighScore>();
                 Global.RunTestMaze = SelectAndLoadingScreen.LevelFile(1, 2);
+                SelectAndLoadingScreen.isLevelChosen = true;
+                Global.ModeUser = userLevel;
+                bool[,] exist = userLevel ? Global.UserLevelExist : Global.GameLevelExist;
+                bool[,] unlock = userLevel ? Global.UserLevelUnLock : Global.GameLevelUnLock;
+                Array.Clear(exist);
+                exist[0, 1] = exist[0, 2] = true;
                 GameplayScreen game = new GameplayScreen();
                 game.ScreenManager = TestGame.Screens(g);
                 game.LoadAssets();
@@ -84,19 +91,44 @@ namespace ElriRen.Tests
                 game.resteGoodies = 0;
                 GameTime frame = new GameTime(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1 / 30.0));
                 game.Update(frame, false, false);
-                game.Draw(frame);
                 Assert.True(game.IsGameOver);
                 InputState input = new InputState();
                 input.Gestures.Add(new GestureSample(GestureType.Tap, TimeSpan.Zero, Vector2.Zero, Vector2.Zero, Vector2.Zero, Vector2.Zero));
                 game.HandleInput(input);
 
+                Global.ModeUser = false;
                 HighScore best = HighScore.SearchHighScore(1, 2);
-                Assert.Equal("Tester", best.Name);
-                Assert.Equal(game.Score, best.Score);
-                Assert.True(best.Score > 0);
-                Assert.True(Global.GameLevelUnLock[0, 2]);
+                if (userLevel)
+                {
+                    Assert.Null(best);
+                }
+                else
+                {
+                    Assert.Equal("Tester", best.Name);
+                    // The score is set when the level is won, before any drawing.
+                    Assert.Equal(game.Score, best.Score);
+                    Assert.True(best.Score > 0);
+                }
+                Assert.True(unlock[0, 2]);
                 Assert.Equal((1, 3), (Global.CurrentSeries, Global.CurrentLevel));
             });
+        }
+
+        [Fact]
+        public void TheHighScoreScreenStepsThroughTheGamesLevelsSeriesAfterSeries()
+        {
+            OnlyFirstLevelOpen();
+            HighScore.HighScores = new List<HighScore> { new HighScore(1, 2, TimeSpan.FromSeconds(50), 1200, "Tester") };
+            HighScoreScreen screen = new HighScoreScreen(1, 1);
+
+            Press(screen, Keys.Right);
+            Assert.Equal(1200, screen.scores.Single().Score);
+            // 1-3 is the last level of series 1.
+            Press(screen, Keys.Right);
+            Press(screen, Keys.Right);
+            Assert.Equal((2, 1), (screen.serie, screen.level));
+            Press(screen, Keys.Left);
+            Assert.Equal((1, 3), (screen.serie, screen.level));
         }
     }
 }

@@ -1,32 +1,81 @@
 using System;
+using GameManagement;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace ElriRen.Tests
 {
     public class MovingTests
     {
+        static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 30.0));
+
+        /// <summary>
+        /// A level of the listed cells with the hero on the first one heading +X, played through
+        /// its countdown, as the screen manager drives it (Update, then the input).
+        /// </summary>
+        static GameplayScreen Start(global::ElriRen.ElriRen g, params (int i, int j, int k)[] cells)
+        {
+            Global.UseAccelerometer = false;
+            DefMaze def = TestGame.NewMaze(3, cells);
+            def.Acteurs.Add(new Acteur(def.ListNode[0].Position, Axis.pX, (int)GameObject.ActeurType.Pacman, 1));
+            // A dot off the hero's way keeps the level from being won.
+            def.ListNode[cells.Length - 1].Good = typeGoodies.Dot;
+            GameplayScreen screen = TestGame.Play(g, def);
+            while (screen.IsStartScreen)
+            {
+                screen.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1)), false, false);
+                screen.HandleInput(new InputState());
+            }
+            return screen;
+        }
+
+        [Theory]
+        [InlineData(Keys.Right, Axis.pZ)]
+        [InlineData(Keys.Up, Axis.pY)]
+        public void AKeyTurnsTheHeroToThatSideOfTheScreen(Keys key, Axis heading)
+        {
+            TestGame.Run(g =>
+            {
+                // Heading +X, the hero's right (local +X) is +Z and its top (local +Y) is +Y;
+                // every side of its cell but -Y is open.
+                GameplayScreen screen = Start(g, (0, 0, 1), (1, 0, 1), (0, 0, 0), (0, 0, 2), (0, 1, 1));
+                InputState input = new InputState();
+                input.CurrentKeyboardStates[0] = new KeyboardState(key);
+                screen.HandleInput(input);
+                screen.Update(Frame, false, false);
+
+                Assert.Equal(heading, screen.pacman.CurrAxe3D);
+            });
+        }
+
+        [Fact]
+        public void WithNoInputTheHeroRunsStraightPastASideOpeningToTheWall()
+        {
+            TestGame.Run(g =>
+            {
+                GameplayScreen screen = Start(g, (0, 0, 1), (1, 0, 1), (2, 0, 1), (1, 0, 0));
+                for (int i = 0; i < 90; i++)
+                {
+                    screen.Update(Frame, false, false);
+                    screen.HandleInput(new InputState());
+                }
+
+                Assert.Equal(Axis.pX, screen.pacman.CurrAxe3D);
+                Assert.Equal(2, screen.pacman.CurrentI);
+                Assert.True(screen.pacman.StopMove);
+            });
+        }
+
         [Fact]
         public void AtACentreTheOpenSidesAcrossTheHeadingShowAsArrows()
         {
             TestGame.Run(g =>
             {
-                BuildMazeTests.WallTextures(g);
-                GameplayScreen screen = new GameplayScreen();
-                screen.ScreenManager = TestGame.Screens(g);
-                Global.camFollow = new CamFollow(g, g.GraphicsDevice);
-                Global.camFollow.Initialize();
-                Global.UseAccelerometer = false;
                 // The hero at (0,0,0) heads +X into (1,0,0), which opens up to (1,1,0) and right
                 // to (1,0,1). Its own cell has no side open across X, so the next cell is looked at.
-                Maze maze = new Maze(screen, TestGame.NewMaze(3, (0, 0, 0), (1, 0, 0), (1, 1, 0), (1, 0, 1)));
-                PacMan pacman = new PacMan(screen, new Acteur(Vector3.Zero, Axis.pX, 0, 1));
-                pacman.Maze = maze;
-                pacman.NewPosition(new GameTime(), 0f);
-                pacman.Initialize();
-                pacman.InputAxe2D = Axis2D.None;
-
-                pacman.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 30.0)));
+                GameplayScreen screen = Start(g, (0, 0, 0), (1, 0, 0), (1, 1, 0), (1, 0, 1));
+                screen.Update(Frame, false, false);
 
                 // 2 is top, 4 is right.
                 Assert.Equal(2 | 4, screen.m_PosOpen);

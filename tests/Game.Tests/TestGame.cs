@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Xml;
 using GameManagement;
+using Microsoft.Xna.Framework.Content.Pipeline.Serialization.Intermediate;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -80,22 +84,44 @@ namespace ElriRen.Tests
 
         /// <summary>
         /// A maze of the given dimension holding the listed cells (i, j, k), all walls set and no
-        /// goodie, with its Nodes grid filled, the way ReadXmlMaze leaves a loaded maze.
+        /// goodie, written to a maze file and read back by ReadXmlMaze as the game reads a level.
         /// </summary>
         public static DefMaze NewMaze(int dimension, params (int i, int j, int k)[] cells)
         {
             DefMaze maze = new DefMaze();
             maze.Dimension = dimension;
-            maze.SizeCell = 1;
-            maze.Acteurs = new System.Collections.Generic.List<Acteur>();
-            maze.Nodes = new DefNode[dimension, dimension, dimension];
+            maze.skyBoxName = "hills";
+            maze.Acteurs = new List<Acteur>();
             foreach (var c in cells)
             {
-                DefNode node = new DefNode(c.i, c.j, c.k, 1, typeGoodies.None);
-                maze.ListNode.Add(node);
-                maze.Nodes[c.i, c.j, c.k] = node;
+                maze.ListNode.Add(new DefNode(c.i, c.j, c.k, 1, typeGoodies.None));
             }
-            return maze;
+            return ReadXmlMaze.Read(Write(maze));
+        }
+
+        /// <summary>Writes the maze to a maze file in the temporary folder; returns its path.</summary>
+        public static string Write(DefMaze maze)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "GameTests.b3d");
+            using (XmlWriter writer = XmlWriter.Create(file))
+            {
+                IntermediateSerializer.Serialize(writer, maze, null);
+            }
+            return file;
+        }
+
+        /// <summary>
+        /// A game screen that has loaded the maze as the level chooser has it loaded (call on the
+        /// game's thread); the first one also loads the wall textures, as the game does.
+        /// </summary>
+        public static GameplayScreen Play(global::ElriRen.ElriRen g, DefMaze maze)
+        {
+            Global.RunTestMaze = Write(maze);
+            GameplayScreen screen = new GameplayScreen();
+            screen.ScreenManager = Screens(g);
+            screen.LoadAssets();
+            screen.LoadContent();
+            return screen;
         }
     }
 }

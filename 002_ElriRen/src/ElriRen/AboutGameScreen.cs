@@ -25,7 +25,6 @@ namespace ElriRen
             "Space : reverse",
             "PageUp / PageDown : zoom",
             "X : explosion",
-            "Enter : next step",
             "Escape : pause",
             "",
             "Flick : turn",

@@ -641,10 +641,8 @@ namespace ElriRen
                 else
                 {
                     this.gameTime += gameTime.ElapsedGameTime;
-                    if (Global.UseAccelerometer)
-                    {
-                        RotationDevice = Accelerometer.Reading - Global.accelerometerCalibrationData;
-                    }
+                    // Read every frame: the tilt view turns by it even when tilt does not steer.
+                    RotationDevice = Accelerometer.Reading - Global.accelerometerCalibrationData;
 
                     // The three power-up timers only count down while pacman is running. A death
                     // or ghost-eating animation therefore pauses them. Each flag is cleared on the
@@ -696,6 +694,7 @@ namespace ElriRen
                         IsPacmanWin = true;
                         IsGameOver = true;
                         AllGhostSilence();
+                        Score = Convert.ToInt32(fScore);
                         int rang = 0;
                         if(HighScore.IsNewHighscores(Global.CurrentSeries, Global.CurrentLevel, Score,out rang))
                         {
@@ -1269,7 +1268,9 @@ namespace ElriRen
         private void FinishCurrentGame()
         {
             IsGameActive = false;
-            if (IsPacmanWin)
+            // Only a level chosen in the level chooser counts, and a user level's score is not kept.
+            bool isChosenLevelWon = IsPacmanWin && SelectAndLoadingScreen.isLevelChosen;
+            if (isChosenLevelWon && !Global.ModeUser)
             {
                 HighScore.PutHighScore(Global.playerName, Score, gameTime);
             }
@@ -1286,7 +1287,7 @@ namespace ElriRen
             ScreenManager.AddScreen(new HighScoreScreen(Global.CurrentSeries, Global.CurrentLevel),
                 null);
             // The scores shown are those of the level just won; the next one is opened after.
-            if (IsPacmanWin)
+            if (isChosenLevelWon)
             {
                 SelectAndLoadingScreen.UnlockNextLevel();
             }

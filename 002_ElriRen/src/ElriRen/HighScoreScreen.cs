@@ -12,23 +12,32 @@ using GameManagement;
 namespace ElriRen
 {
     /// <summary>
-    /// Lists the best scores of one series and level; Escape, Enter or a tap returns to the main
-    /// menu.
+    /// Lists the best scores of one series and level; Left and Right (or a flick, as in play) step
+    /// to the previous and next level of the game, Escape, Enter or a tap returns to the main menu.
     /// </summary>
     class HighScoreScreen : BaseScreen
     {
-        int serie;
-        int level;
-        List<HighScore> scores;
+        internal int serie;
+        internal int level;
+        internal List<HighScore> scores;
 
         public HighScoreScreen(int serie, int level)
         {
-            this.serie = serie;
-            this.level = level;
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
-            EnabledGestures = GestureType.Tap;
+            EnabledGestures = GestureType.Tap | GestureType.Flick;
+            // The chooser fills the game's level table, but a maze from the command line skips it.
+            if (!Global.ModeUser)
+            {
+                SelectAndLoadingScreen.FindLevels();
+            }
+            ShowLevel(serie, level);
+        }
 
+        void ShowLevel(int serie, int level)
+        {
+            this.serie = serie;
+            this.level = level;
             // SearchScores keeps list order and is null when the scores were never loaded.
             scores = HighScore.SearchScores(serie, level);
             if (scores != null)
@@ -37,10 +46,37 @@ namespace ElriRen
             }
         }
 
+        /// <summary>
+        /// Shows the previous (step -1) or next (step 1) level that exists in the game, series
+        /// after series; at either end the level stays.
+        /// </summary>
+        void StepLevel(int step)
+        {
+            int index = (serie - 1) * Global.MaxLevelPerSeries + level - 1 + step;
+            for (; index >= 0 && index < Global.MaxSeries * Global.MaxLevelPerSeries; index += step)
+            {
+                if (Global.GameLevelExist[index / Global.MaxLevelPerSeries, index % Global.MaxLevelPerSeries])
+                {
+                    ShowLevel(index / Global.MaxLevelPerSeries + 1, index % Global.MaxLevelPerSeries + 1);
+                    return;
+                }
+            }
+        }
+
         public override void HandleInput(InputState input)
         {
             PlayerIndex playerIndex;
-            if (input.IsNewKeyPress(Keys.Escape, ControllingPlayer, out playerIndex) ||
+            bool isFlick = input.Gestures.Count > 0 && input.Gestures[0].GestureType == GestureType.Flick
+                && Math.Abs(input.Gestures[0].Delta.X) > Math.Abs(input.Gestures[0].Delta.Y);
+            if (input.IsNewKeyPress(Keys.Left, ControllingPlayer, out playerIndex) || (isFlick && input.Gestures[0].Delta.X < 0))
+            {
+                StepLevel(-1);
+            }
+            else if (input.IsNewKeyPress(Keys.Right, ControllingPlayer, out playerIndex) || (isFlick && input.Gestures[0].Delta.X > 0))
+            {
+                StepLevel(1);
+            }
+            else if (input.IsNewKeyPress(Keys.Escape, ControllingPlayer, out playerIndex) ||
                 input.IsNewKeyPress(Keys.Enter, ControllingPlayer, out playerIndex) ||
                 (input.Gestures.Count > 0 && input.Gestures[0].GestureType == GestureType.Tap))
             {

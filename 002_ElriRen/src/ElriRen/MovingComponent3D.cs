@@ -21,6 +21,8 @@ namespace ElriRen
 			AxisXOpen = new List<Axis> { Axis.pY, Axis.mY, Axis.pZ, Axis.mZ };
 			AxisYOpen = new List<Axis> { Axis.pX, Axis.mX, Axis.pZ, Axis.mZ };
 			AxisZOpen = new List<Axis> { Axis.pX, Axis.mX, Axis.pY, Axis.mY };
+			// No turn asked or queued until an input or the tilt gives one.
+			InputAxe2D = DeviceAxe2D = NextAxe2D = Axis2D.None;
 		}
 
 		#endregion

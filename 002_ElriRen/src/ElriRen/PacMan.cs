@@ -135,16 +135,16 @@ namespace ElriRen
                     // NextAxe2D is rebuilt from the current QRotation.
                     switch (NextAxe2D)
                     {
-                        case Axis2D.mX:
+                        case Axis2D.pX:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(0, -1, 0), MathHelper.PiOver2);
                             break;
-                        case Axis2D.pX:
+                        case Axis2D.mX:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(0, -1, 0), -MathHelper.PiOver2);
                             break;
-                        case Axis2D.pY:
+                        case Axis2D.mY:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(1, 0, 0), -MathHelper.PiOver2);
                             break;
-                        case Axis2D.mY:
+                        case Axis2D.pY:
                             QR = Quaternion.CreateFromAxisAngle(new Vector3(1, 0, 0), MathHelper.PiOver2);
                             break;
                         default:

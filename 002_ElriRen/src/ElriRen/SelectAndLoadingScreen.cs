@@ -18,7 +18,7 @@ namespace ElriRen
         /// Set once a level is chosen here: RunTestMaze then holds that level, not a maze from the
         /// command line, and the next chooser shows the list again.
         /// </summary>
-        static bool isLevelChosen;
+        internal static bool isLevelChosen;
         bool isLoading;
         bool isLoadingDrawn;
 
@@ -73,7 +73,7 @@ namespace ElriRen
         /// <summary>
         /// Fills the current mode's tables of existing levels and titles from the level files.
         /// </summary>
-        static void FindLevels()
+        internal static void FindLevels()
         {
             bool[,] exist = Global.ModeUser ? Global.UserLevelExist : Global.GameLevelExist;
             string[,] title = Global.ModeUser ? Global.UserLevelTitle : Global.GameLevelTitle;
