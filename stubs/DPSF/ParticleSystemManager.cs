@@ -25,7 +25,6 @@ namespace DPSF
 	public abstract class ParticleSystem
 	{
 		protected static Random random = new Random();
-		protected Game Game;
 		protected GraphicsDevice GraphicsDevice;
 		protected SpriteBatch SpriteBatch;
 		protected Texture2D Texture;
@@ -36,7 +35,6 @@ namespace DPSF
 
 		protected ParticleSystem(Game game)
 		{
-			Game = game;
 		}
 
 		public void AutoInitialize(GraphicsDevice graphicsDevice, ContentManager contentManager, SpriteBatch spriteBatch)

@@ -3,7 +3,5 @@ namespace Microsoft.Xna.Framework
 {
     public struct BoundingSphere
     {
-        public Vector3 Center;
-        public float Radius;
     }
 }

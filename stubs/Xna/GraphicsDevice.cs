@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Xna.Framework.Graphics.GraphicsDevice (XNA 4.0): keeps the states and buffers it is given and draws nothing.
+// Stand-in for Microsoft.Xna.Framework.Graphics.GraphicsDevice (XNA 4.0): keeps the states and index buffer it is given and draws nothing.
 using System;
 
 namespace Microsoft.Xna.Framework.Graphics
@@ -38,11 +38,9 @@ namespace Microsoft.Xna.Framework.Graphics
         public RasterizerState RasterizerState { get; set; }
         public TextureCollection Textures { get; private set; }
         public IndexBuffer Indices { get; set; }
-        public VertexBuffer VertexBuffer { get; private set; }
 
         public void SetVertexBuffer(VertexBuffer vertexBuffer)
         {
-            VertexBuffer = vertexBuffer;
         }
 
         public void Clear(ClearOptions options, Color color, float depth, int stencil)

@@ -6,7 +6,6 @@ namespace Microsoft.Xna.Framework.Graphics
     public class ModelBone
     {
         public int Index { get; set; }
-        public ModelBone Parent { get; set; }
         public Matrix Transform { get; set; }
     }
 
@@ -38,13 +37,13 @@ namespace Microsoft.Xna.Framework.Graphics
         public List<ModelMesh> Meshes { get; private set; }
 
         /// <summary>
-        /// Each bone's transform times its parents', bones listed parents first.
+        /// Each bone's transform.
         /// </summary>
         public void CopyAbsoluteBoneTransformsTo(Matrix[] destinationBoneTransforms)
         {
             foreach (ModelBone bone in Bones)
             {
-                destinationBoneTransforms[bone.Index] = bone.Parent == null ? bone.Transform : bone.Transform * destinationBoneTransforms[bone.Parent.Index];
+                destinationBoneTransforms[bone.Index] = bone.Transform;
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Xna.Framework.Graphics.Viewport (XNA 4.0): screen rectangle, depth range, Project and Unproject.
+// Stand-in for Microsoft.Xna.Framework.Graphics.Viewport (XNA 4.0): screen rectangle, depth range and Unproject.
 using System;
 
 namespace Microsoft.Xna.Framework.Graphics
@@ -25,18 +25,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public float AspectRatio
         {
             get { return (float)Width / Height; }
-        }
-
-        /// <summary>
-        /// World point to pixel (x, y) and depth (z).
-        /// </summary>
-        public Vector3 Project(Vector3 source, Matrix projection, Matrix view, Matrix world)
-        {
-            Matrix m = world * view * projection;
-            Vector3 v = Vector3.Transform(source, m);
-            float w = source.X * m.M14 + source.Y * m.M24 + source.Z * m.M34 + m.M44;
-            v /= w;
-            return new Vector3((v.X + 1) * 0.5f * Width + X, (1 - v.Y) * 0.5f * Height + Y, v.Z * (MaxDepth - MinDepth) + MinDepth);
         }
 
         /// <summary>
