@@ -17,7 +17,6 @@ namespace ElriRen.Tests
             DefMaze def = TestGame.NewMaze(3, (0, 0, 0), (1, 0, 0), (2, 0, 0));
             def.Nodes[2, 0, 0].Good = typeGoodies.Dot;
             def.Acteurs.Add(new Acteur(Vector3.Zero, Axis.pX, (int)GameObject.ActeurType.Pacman, 1));
-            string oldMaze = Global.RunTestMaze;
             bool oldUse = Global.UseAccelerometer;
             Global.UseAccelerometer = useAccelerometer;
             // Held tilted forward through the countdown, then tilted left from there: uncalibrated,
@@ -44,7 +43,6 @@ namespace ElriRen.Tests
             }
             finally
             {
-                Global.RunTestMaze = oldMaze;
                 Global.UseAccelerometer = oldUse;
                 Global.accelerometerCalibrationData = Vector3.Zero;
                 Sensor.Reading = new Vector3(0, 0, -1);

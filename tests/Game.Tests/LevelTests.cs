@@ -44,6 +44,11 @@ namespace ElriRen.Tests
             Assert.Null(Global.RunTestMaze);
 
             Press(chooser, Keys.Up);
+            // Enter held since the frame before is no new press.
+            InputState held = new InputState();
+            held.CurrentKeyboardStates[0] = held.LastKeyboardStates[0] = new KeyboardState(Keys.Enter);
+            chooser.HandleInput(held);
+            Assert.Null(Global.RunTestMaze);
             Press(chooser, Keys.Enter);
             Assert.EndsWith("S1L1.b3d", Global.RunTestMaze);
         }

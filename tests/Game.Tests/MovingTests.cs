@@ -10,10 +10,7 @@ namespace ElriRen.Tests
     {
         static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 30.0));
 
-        /// <summary>
-        /// A level of the listed cells with the hero on the first one heading +X, played through
-        /// its countdown, as the screen manager drives it (Update, then the input).
-        /// </summary>
+        /// <summary>The hero on the first cell heading +X, past the countdown.</summary>
         static GameplayScreen Start(global::ElriRen.ElriRen g, params (int i, int j, int k)[] cells)
         {
             Global.UseAccelerometer = false;

@@ -1,7 +1,6 @@
 using System;
 using GameManagement;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace ElriRen.Tests
@@ -27,15 +26,6 @@ namespace ElriRen.Tests
                 OtherHasFocus = otherScreenHasFocus;
                 Covered = coveredByOtherScreen;
                 base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
-            }
-        }
-
-        class Menu : MenuScreen
-        {
-            public Menu(EventHandler<PlayerIndexEventArgs> play)
-                : base("")
-            {
-                AddEntry("Play", play);
             }
         }
 
@@ -72,24 +62,6 @@ namespace ElriRen.Tests
                 Assert.Equal(new BaseScreen[] { bottom }, manager.GetScreens());
                 Assert.True(top.Unloaded);
             });
-        }
-
-        [Fact]
-        public void EnterRaisesTheChosenEntrysSelectedOncePerPress()
-        {
-            PlayerIndexEventArgs chosen = null;
-            Menu menu = new Menu((sender, e) => chosen = e);
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(Keys.Enter);
-
-            menu.HandleInput(input);
-            Assert.Equal(PlayerIndex.One, chosen.PlayerIndex);
-
-            // Enter still held on the next frame is no new press.
-            chosen = null;
-            input.LastKeyboardStates[0] = input.CurrentKeyboardStates[0];
-            menu.HandleInput(input);
-            Assert.Null(chosen);
         }
     }
 }

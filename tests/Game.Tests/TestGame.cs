@@ -99,7 +99,7 @@ namespace ElriRen.Tests
             return ReadXmlMaze.Read(Write(maze));
         }
 
-        /// <summary>Writes the maze to a maze file in the temporary folder; returns its path.</summary>
+        /// <summary>Writes the maze to a temporary maze file; returns its path.</summary>
         public static string Write(DefMaze maze)
         {
             string file = Path.Combine(Path.GetTempPath(), "GameTests.b3d");
@@ -110,10 +110,7 @@ namespace ElriRen.Tests
             return file;
         }
 
-        /// <summary>
-        /// A game screen that has loaded the maze as the level chooser has it loaded (call on the
-        /// game's thread); the first one also loads the wall textures, as the game does.
-        /// </summary>
+        /// <summary>A game screen that has loaded the maze, and with the first one the wall textures.</summary>
         public static GameplayScreen Play(global::ElriRen.ElriRen g, DefMaze maze)
         {
             Global.RunTestMaze = Write(maze);
