@@ -123,6 +123,8 @@ namespace ElriRen.Tests
         public void TheHighScoreScreenStepsThroughTheGamesLevelsSeriesAfterSeries()
         {
             OnlyFirstLevelOpen();
+            Array.Clear(Global.GameLevelExist);
+            Global.GameLevelExist[0, 0] = Global.GameLevelExist[0, 1] = Global.GameLevelExist[0, 2] = Global.GameLevelExist[1, 0] = true;
             HighScore.HighScores = new List<HighScore> { new HighScore(1, 2, TimeSpan.FromSeconds(50), 1200, "Tester") };
             HighScoreScreen screen = new HighScoreScreen(1, 1);
 

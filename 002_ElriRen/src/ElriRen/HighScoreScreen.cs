@@ -26,11 +26,6 @@ namespace ElriRen
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
             EnabledGestures = GestureType.Tap | GestureType.Flick;
-            // The chooser fills the game's level table, but a maze from the command line skips it.
-            if (!Global.ModeUser)
-            {
-                SelectAndLoadingScreen.FindLevels();
-            }
             ShowLevel(serie, level);
         }
 

@@ -28,6 +28,12 @@ namespace ElriRen
             // Leaves at once, so that it is not updated again once the game is loaded.
             TransitionOffTime = TimeSpan.Zero;
             isLoading = !String.IsNullOrEmpty(Global.RunTestMaze) && !isLevelChosen;
+            // A maze from the command line skips the list, but the high score screen steps
+            // through the game's levels that it finds.
+            if (isLoading)
+            {
+                FindLevels();
+            }
         }
 
         /// <summary>
@@ -73,7 +79,7 @@ namespace ElriRen
         /// <summary>
         /// Fills the current mode's tables of existing levels and titles from the level files.
         /// </summary>
-        internal static void FindLevels()
+        static void FindLevels()
         {
             bool[,] exist = Global.ModeUser ? Global.UserLevelExist : Global.GameLevelExist;
             string[,] title = Global.ModeUser ? Global.UserLevelTitle : Global.GameLevelTitle;

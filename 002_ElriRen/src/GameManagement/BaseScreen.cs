@@ -72,7 +72,6 @@ namespace GameManagement
         /// </summary>
         public virtual void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
-
             if (IsExiting)
             {
                 ScreenState = ScreenState.TransitionOff;
