@@ -150,8 +150,7 @@ namespace ElriRen
         public void AddSegment(Vector3 dep, Vector3 arr, Color col)
         {
             m_ListVertices.Add(new VertexPositionColor(dep, col));
-            // The end point is always white, so the segment fades from col to white.
-            m_ListVertices.Add(new VertexPositionColor(arr, Color.White));
+            m_ListVertices.Add(new VertexPositionColor(arr, col));
         }
 
         /// <summary>

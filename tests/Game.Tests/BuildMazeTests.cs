@@ -1,3 +1,5 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace ElriRen.Tests
@@ -27,6 +29,18 @@ namespace ElriRen.Tests
                 // a: 5 squares of 2 triangles; b: 4 squares and a window frame of 4 strips.
                 Assert.Equal(10, cubes.countTriangles[0]);
                 Assert.Equal(16, cubes.countTriangles[1]);
+            });
+        }
+
+        [Fact]
+        public void ASegmentGivenOneColourHasItAtBothEnds()
+        {
+            TestGame.Run(g =>
+            {
+                DrawListSegment segments = new DrawListSegment(g.GraphicsDevice);
+                segments.AddSegment(Vector3.Zero, Vector3.One, Color.Red);
+
+                Assert.Equal(new[] { Color.Red, Color.Red }, segments.m_ListVertices.Select(v => v.Color));
             });
         }
     }
