@@ -4,6 +4,7 @@ using System.IO.IsolatedStorage;
 using System.Reflection;
 using GameManagement;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -118,6 +119,20 @@ namespace ElriRen.Tests
 
             Assert.Equal("Pacm", Global.playerName);
             Assert.True(Global.UseTiltView);
+        }
+
+        [Fact]
+        public void ALoopStartedBeforeTheMusicIsTurnedOffIsStillClosed()
+        {
+            TestGame.Run(g =>
+            {
+                Global.UseMusic = true;
+                SoundEffectInstance loop = AudioManager.LPGPlay(0);
+                Global.UseMusic = false;
+                AudioManager.LPGClose(loop);
+
+                Assert.True(loop.IsDisposed);
+            });
         }
     }
 }

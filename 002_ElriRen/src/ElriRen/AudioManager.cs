@@ -220,15 +220,12 @@ namespace ElriRen
 
         public static void LPGClose(SoundEffectInstance sei)
         {
-            if (Global.UseMusic)
+            // Not gated by UseMusic: a loop started before the music was turned off still plays.
+            if (sei != null)
             {
-                if (sei != null)
-                {
-                    sei.Stop();
-                    // The instance is unusable after this call. When UseMusic is off, nothing is
-                    // stopped or disposed.
-                    sei.Dispose();
-                }
+                sei.Stop();
+                // The instance is unusable after this call.
+                sei.Dispose();
             }
         }
 

@@ -390,9 +390,9 @@ namespace ElriRen
                     if (input.Gestures.Count > 0)
                     {
                         ProcessGesture(input.Gestures[0]);
-                        AxeFromStart = pacman.InputAxe2D;
-                        ProcessKeys(input);
                     }
+                    ProcessKeys(input);
+                    AxeFromStart = pacman.InputAxe2D;
                 }
             }
             else
@@ -551,11 +551,11 @@ namespace ElriRen
                 float tx;
                 if (gesture.Position.X < gesture.Position2.X)
                 {
-                    tx = gesture.Delta.X - gesture.Delta2.X;
+                    tx = gesture.Delta2.X - gesture.Delta.X;
                 }
                 else
                 {
-                    tx = gesture.Delta2.X - gesture.Delta.X;
+                    tx = gesture.Delta.X - gesture.Delta2.X;
                 }
                 Global.camFollow.cameraDistance -= (tx) / 10;
                 Global.camFollow.cameraDistance = MathHelper.Clamp(Global.camFollow.cameraDistance, 0.1f, 30f);
@@ -765,7 +765,7 @@ namespace ElriRen
                             pacman.Scale = MathHelper.Lerp(0.01f, 1.0f, (float)startAnimation.TotalSeconds / 3);
                             // As the camera zooms toward 0.2, it passes below the 0.7 threshold,
                             // and Draw stops rendering pacman's own model.
-                            Global.camFollow.cameraDistance = MathHelper.Lerp(1.5f, 0.2f, (float)startAnimation.TotalSeconds / 3);
+                            Global.camFollow.cameraDistance = MathHelper.Lerp(0.2f, 1.5f, (float)startAnimation.TotalSeconds / 3);
                         }
                         else if (numAnimation == 2)
                         {

@@ -159,9 +159,9 @@ namespace ElriRen
                             // these effects. Every setting, World included, is rewritten just
                             // before this mesh is drawn.
                             effect.PreferPerPixelLighting = this.preferPerPixelLighting;
+                            effect.TextureEnabled = this.Texture != null;
                             if (this.Texture != null)
                             {
-                                effect.TextureEnabled = true;
                                 effect.Texture = this.Texture;
                             }
 

@@ -144,10 +144,11 @@ namespace ElriRen
 			// The cell indices are refreshed even when the object is not running.
 			Maze.SearchNode(ref Position, out CurrentI, out CurrentJ, out CurrentK);
 			Node node = Maze.Nodes[CurrentI, CurrentJ, CurrentK];
-			// Only one moving model is recorded per node, so leaving a node clears its claim.
-			if (node != CurrentNode)
+			// Only one moving model is recorded per node, so moving on to another node clears
+			// this object's own claim on the one it left. Outside any node the claim is kept.
+			if (node != CurrentNode && node != null)
 			{
-				if (CurrentNode != null)
+				if (CurrentNode != null && CurrentNode.modelMoving == this)
 				{
 					CurrentNode.modelMoving = null;
 				}
