@@ -8,7 +8,7 @@ namespace ElriRen
   {
   /// <summary>
   /// Owns the marker spheres and draws them with the shared Global.m_gameEffect; entries flagged
-  /// m_ToDelete are dropped during Draw.
+  /// m_ToDelete are dropped, with their buffers, during Draw.
   /// </summary>
   public class ListOrientedSphere
     {
@@ -31,6 +31,8 @@ namespace ElriRen
 
     public void funClear()
       {
+      foreach (OrientedSphere marque in m_List)
+        marque.funDispose();
       m_List.Clear();
       }
 
@@ -53,6 +55,7 @@ namespace ElriRen
         OrientedSphere marque = m_List[i];
         if (marque.m_ToDelete)
           {
+          marque.funDispose();
           m_List.RemoveAt(i);
           continue;
           }
@@ -131,6 +134,11 @@ namespace ElriRen
 
       }
 
+    public void funDispose()
+      {
+      sphereColVertexBuffer.Dispose();
+      sphereColIndexBuffer.Dispose();
+      }
     public void funSetCinetique(float pRotation,Vector3 pPosition,float pOrbit)
       {
       m_Rotation = pRotation;

@@ -234,6 +234,8 @@ namespace ElriRen
         public void LoadXML(string filename)
         {
             XmlReaderSettings settings = new XmlReaderSettings();
+            // The reader closes the file when it is disposed, also when reading throws.
+            settings.CloseInput = true;
             FileStream fs = new FileStream(filename,FileMode.Open,FileAccess.Read, FileShare.Read);
             using (XmlReader reader = XmlReader.Create(fs, settings))
             {
@@ -425,9 +427,7 @@ namespace ElriRen
             if (parent.drawLimit && m_LimitMaze != null && buildMaze != null)
             {
                 Microsoft.Xna.Framework.Matrix xform;
-                // Here m_world comes before the translation, unlike the cell cubes, so the
-                // half-unit shift is applied after rotation.
-                xform = m_world * Microsoft.Xna.Framework.Matrix.CreateTranslation(new Vector3(-0.5f, -0.5f, -0.5f));
+                xform = Microsoft.Xna.Framework.Matrix.CreateTranslation(new Vector3(-0.5f, -0.5f, -0.5f)) * m_world;
                 m_LimitMaze.Draw(Global.camEdit.m_viewMatrix, Global.camEdit.m_projMatrix, xform);
             }
 
@@ -719,7 +719,12 @@ namespace ElriRen
 
             stream.Seek(0, SeekOrigin.Begin);
 
-            System.Drawing.Image result = System.Drawing.Image.FromStream(stream);
+            // A copy, so the image does not need the stream that is closed below.
+            System.Drawing.Image result;
+            using (System.Drawing.Image png = System.Drawing.Image.FromStream(stream))
+            {
+                result = new System.Drawing.Bitmap(png);
+            }
 
             stream.Close();
 
@@ -768,7 +773,8 @@ namespace ElriRen
             stream.Seek(0, SeekOrigin.Begin);
 
             // The texture is replaced by one decoded from the PNG, and the caller's reference is
-            // updated through ref.
+            // updated through ref. The texture it replaces is disposed.
+            texture.Dispose();
             texture = Texture2D.FromStream(graphics, stream, image.Width, image.Height, false);
 
             stream.Close();

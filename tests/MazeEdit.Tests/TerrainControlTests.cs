@@ -55,6 +55,19 @@ public class TerrainControlTests
     }
 
     [Fact]
+    public void AMazeFileThatFailsToOpenIsClosedAgain()
+    {
+        MazeEdit form = Editor();
+        string broken = Path.GetTempFileName();
+        // Its cells lie outside a grid of dimension 2.
+        File.WriteAllText(broken, File.ReadAllText(Path.Combine(Here, "Levels", "S1L1.b3d")).Replace("<Dimension>4<", "<Dimension>2<"));
+
+        Assert.Throws<IndexOutOfRangeException>(() => form.OpenMaze(broken));
+        using (new FileStream(broken, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        File.Delete(broken);
+    }
+
+    [Fact]
     public void ThePointerPicksTheCellUnderIt()
     {
         MazeEdit form = Editor();
