@@ -153,11 +153,8 @@ namespace ElriRen
 					CurrentNode.modelMoving = null;
 				}
 
-				if (node != null)
-				{
-					node.modelMoving = this;
-					CurrentNode = node;
-				}
+				node.modelMoving = this;
+				CurrentNode = node;
 			}
 		}
 		#endregion
