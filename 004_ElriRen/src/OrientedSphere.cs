@@ -139,6 +139,7 @@ namespace ElriRen
       sphereColVertexBuffer.Dispose();
       sphereColIndexBuffer.Dispose();
       }
+
     public void funSetCinetique(float pRotation,Vector3 pPosition,float pOrbit)
       {
       m_Rotation = pRotation;
