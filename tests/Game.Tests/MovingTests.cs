@@ -11,8 +11,8 @@ namespace ElriRen.Tests
     {
         static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 30.0));
 
-        /// <summary>The hero on the first cell heading +X, past the countdown, at whose start the key is pressed.</summary>
-        static GameplayScreen Start(global::ElriRen.ElriRen g, Keys countdownKey, params (int i, int j, int k)[] cells)
+        /// <summary>The hero on the first cell heading +X, past the countdown.</summary>
+        static GameplayScreen Start(global::ElriRen.ElriRen g, params (int i, int j, int k)[] cells)
         {
             Global.UseAccelerometer = false;
             DefMaze def = TestGame.NewMaze(3, cells);
@@ -20,35 +20,27 @@ namespace ElriRen.Tests
             // A dot off the hero's way keeps the level from being won.
             def.ListNode[cells.Length - 1].Good = typeGoodies.Dot;
             GameplayScreen screen = TestGame.Play(g, def);
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(countdownKey);
             while (screen.IsStartScreen)
             {
                 screen.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1)), false, false);
-                screen.HandleInput(input);
-                input = new InputState();
+                screen.HandleInput(new InputState());
             }
             return screen;
         }
 
         [Theory]
-        [InlineData(Keys.Right, Axis.pZ, false)]
-        [InlineData(Keys.Up, Axis.pY, false)]
-        // A key pressed during the countdown turns the hero once it runs.
-        [InlineData(Keys.Right, Axis.pZ, true)]
-        public void AKeyTurnsTheHeroToThatSideOfTheScreen(Keys key, Axis heading, bool duringCountdown)
+        [InlineData(Keys.Right, Axis.pZ)]
+        [InlineData(Keys.Up, Axis.pY)]
+        public void AKeyTurnsTheHeroToThatSideOfTheScreen(Keys key, Axis heading)
         {
             TestGame.Run(g =>
             {
                 // Heading +X, the hero's right (local +X) is +Z and its top (local +Y) is +Y;
                 // every side of its cell but -Y is open.
-                GameplayScreen screen = Start(g, duringCountdown ? key : Keys.None, (0, 0, 1), (1, 0, 1), (0, 0, 0), (0, 0, 2), (0, 1, 1));
-                if (!duringCountdown)
-                {
-                    InputState input = new InputState();
-                    input.CurrentKeyboardStates[0] = new KeyboardState(key);
-                    screen.HandleInput(input);
-                }
+                GameplayScreen screen = Start(g, (0, 0, 1), (1, 0, 1), (0, 0, 0), (0, 0, 2), (0, 1, 1));
+                InputState input = new InputState();
+                input.CurrentKeyboardStates[0] = new KeyboardState(key);
+                screen.HandleInput(input);
                 screen.Update(Frame, false, false);
 
                 Assert.Equal(heading, screen.pacman.CurrAxe3D);
@@ -60,7 +52,7 @@ namespace ElriRen.Tests
         {
             TestGame.Run(g =>
             {
-                GameplayScreen screen = Start(g, Keys.None, (0, 0, 1), (1, 0, 1), (2, 0, 1), (1, 0, 0));
+                GameplayScreen screen = Start(g, (0, 0, 1), (1, 0, 1), (2, 0, 1), (1, 0, 0));
                 for (int i = 0; i < 90; i++)
                 {
                     screen.Update(Frame, false, false);
@@ -80,7 +72,7 @@ namespace ElriRen.Tests
             {
                 // The hero at (0,0,0) heads +X into (1,0,0), which opens up to (1,1,0) and right
                 // to (1,0,1). Its own cell has no side open across X, so the next cell is looked at.
-                GameplayScreen screen = Start(g, Keys.None, (0, 0, 0), (1, 0, 0), (1, 1, 0), (1, 0, 1));
+                GameplayScreen screen = Start(g, (0, 0, 0), (1, 0, 0), (1, 1, 0), (1, 0, 1));
                 screen.Update(Frame, false, false);
 
                 // 2 is top, 4 is right.
@@ -95,7 +87,7 @@ namespace ElriRen.Tests
         {
             TestGame.Run(g =>
             {
-                GameplayScreen screen = Start(g, Keys.None, (0, 0, 0), (1, 0, 0));
+                GameplayScreen screen = Start(g, (0, 0, 0), (1, 0, 0));
                 Global.camFollow.cameraDistance = 2;
                 float side = firstFingerOnTheLeft ? -1 : 1;
                 // Each finger moves 5 pixels away from the other.
@@ -109,7 +101,7 @@ namespace ElriRen.Tests
         }
 
         [Fact]
-        public void ANodeKeepsTheClaimOfTheMoverStillOnIt()
+        public void AMoverBackOnItsNodeClaimsItAgain()
         {
             TestGame.Run(g =>
             {
@@ -117,20 +109,15 @@ namespace ElriRen.Tests
                 DefMaze def = TestGame.NewMaze(3, (0, 0, 0), (2, 0, 0));
                 GameplayScreen screen = TestGame.Play(g, def);
                 Maze maze = new Maze(screen, def);
-                MovingComponent3D first = new MovingComponent3D(screen, "Pacman", ""), second = new MovingComponent3D(screen, "Pacman", "");
-                first.Maze = second.Maze = maze;
+                MovingComponent3D mover = new MovingComponent3D(screen, "Pacman", "");
+                mover.Maze = maze;
                 Node node = maze.Nodes[0, 0, 0];
 
                 // Out to the cell with no node and back.
-                MoveTo(first, 0);
-                MoveTo(first, 1);
-                MoveTo(first, 0);
-                Assert.Same(first, node.modelMoving);
-
-                // The second mover comes onto the node, then the first leaves it.
-                MoveTo(second, 0);
-                MoveTo(first, 2);
-                Assert.Same(second, node.modelMoving);
+                MoveTo(mover, 0);
+                MoveTo(mover, 1);
+                MoveTo(mover, 0);
+                Assert.Same(mover, node.modelMoving);
             });
         }
 

@@ -104,8 +104,9 @@ namespace ElriRen
                                     {
                                         // Score is field 2 and time is field 3, as Save writes
                                         // them, while the constructor takes time before score.
+                                        // The name is every field up to the trailing separator.
                                         HighScore hs = new HighScore( Convert.ToInt32(arRes[0]), Convert.ToInt32(arRes[1]), 
-                                                                        TimeSpan.Parse(arRes[3]), Convert.ToInt32(arRes[2]),arRes[4]);
+                                                                        TimeSpan.Parse(arRes[3]), Convert.ToInt32(arRes[2]),string.Join(";", arRes, 4, Math.Max(1, arRes.Length - 5)));
                                         HighScores.Add(hs);
                                     }
                                 }
