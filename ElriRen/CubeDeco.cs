@@ -28,12 +28,12 @@ namespace ElriRen
                 new Vector3(0f, -1f, 0f)
             };
 
-            foreach (Vector3 vector3 in sixfaceVectors)
+            foreach (Vector3 normal in sixfaceVectors)
             {
                 // Rotating the normal's components gives a perpendicular axis. The cross product
                 // gives the third. For (0,0,1) these are (0,1,0) and (-1,0,0).
-                Vector3 vector4 = new Vector3(vector3.Y, vector3.Z, vector3.X);
-                Vector3 intervector = Vector3.Cross(vector3, vector4);
+                Vector3 side = new Vector3(normal.Y, normal.Z, normal.X);
+                Vector3 intervector = Vector3.Cross(normal, side);
 
                 // Indices are added before this face's vertices so that CurrentVertex is still the
                 // face's first vertex. Adding vertices first would point the indices four too
@@ -47,10 +47,10 @@ namespace ElriRen
 
                 // Corners are the normal plus or minus both in-plane axes, scaled by half the
                 // size. This spans a square of edge `size` centred on the face.
-                this.AddVertex((vector3 - vector4 - intervector) * size/2 + position, vector3, color);
-                this.AddVertex((vector3 - vector4 + intervector) * size/2 + position, vector3, color);
-                this.AddVertex((vector3 + vector4 + intervector) * size/2 + position, vector3, color);
-                this.AddVertex((vector3 + vector4 - intervector) * size/2 + position, vector3, color);
+                this.AddVertex((normal - side - intervector) * size/2 + position, normal, color);
+                this.AddVertex((normal - side + intervector) * size/2 + position, normal, color);
+                this.AddVertex((normal + side + intervector) * size/2 + position, normal, color);
+                this.AddVertex((normal + side - intervector) * size/2 + position, normal, color);
             }
         }
 
