@@ -75,7 +75,7 @@ namespace ElriRen
 
             // The image is always stretched to a fixed 1024x800 rectangle, whatever the size of
             // the viewport.
-            spriteBatch.Draw(background, new Rectangle(0, 0, 1024, 800),
+            spriteBatch.Draw(background, new Rectangle(0, 0, Global.viewportAll_W, Global.viewportAll_H),
                              Color.White * TransitionAlpha);
 
             spriteBatch.End();

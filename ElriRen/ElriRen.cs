@@ -15,8 +15,8 @@ namespace ElriRen
 		{
 			graphics = new GraphicsDeviceManager(this);
 			// The viewport sizes in LoadContent assume this 1024x800 back buffer.
-			graphics.PreferredBackBufferWidth = 1024;
-			graphics.PreferredBackBufferHeight = 800;
+			graphics.PreferredBackBufferWidth = Global.viewportAll_W;
+			graphics.PreferredBackBufferHeight = Global.viewportAll_H;
 
 			Content.RootDirectory = "Content";
 
@@ -56,24 +56,24 @@ namespace ElriRen
 			Global.infoViewport = GraphicsDevice.Viewport;
 			Global.radarViewport = GraphicsDevice.Viewport;
 			Global.aboutViewport = GraphicsDevice.Viewport;
-			Global.gameViewport.Width = 774;
-			Global.infoViewport.X = 774;
-			Global.infoViewport.Width = 250;
-			Global.infoViewport.Y = 0;
-			Global.infoViewport.Height = 200;
-			Global.radarViewport.X = 774;
-			Global.radarViewport.Width = 250;
-			Global.radarViewport.Y = 200;
-			Global.radarViewport.Height = 600;
+			Global.gameViewport.Width = Global.viewportGame_W;
+			Global.infoViewport.X = Global.viewportInfo_X;
+			Global.infoViewport.Width = Global.viewportInfo_W;
+			Global.infoViewport.Y = Global.viewportInfo_Y;
+			Global.infoViewport.Height = Global.viewportInfo_H;
+			Global.radarViewport.X = Global.viewportRadar_X;
+			Global.radarViewport.Width = Global.viewportRadar_W;
+			Global.radarViewport.Y = Global.viewportRadar_Y;
+			Global.radarViewport.Height = Global.viewportRadar_H;
 			// The joy area fills the bottom-right 200x200 of the game area: 574 + 200 = 774 and
 			// 600 + 200 = 800.
-			Global.joyViewport.X = 574;
-			Global.joyViewport.Width = 200;
-			Global.joyViewport.Y = 600;
-			Global.joyViewport.Height = 200;
+			Global.joyViewport.X = Global.viewportJoy_X;
+			Global.joyViewport.Width = Global.viewportJoy_W;
+			Global.joyViewport.Y = Global.viewportJoy_Y;
+			Global.joyViewport.Height = Global.viewportJoy_H;
 			Global.aboutViewport.Y = 100;
-			// 800 repeats the back buffer height, so the about area is 700 high.
-			Global.aboutViewport.Height = 800 - Global.aboutViewport.Y;
+			// The about area reaches the bottom of the back buffer, so it is 700 high.
+			Global.aboutViewport.Height = Global.viewportAll_H - Global.aboutViewport.Y;
 
 			Global.m_gameEffect = new BasicEffect(Global.m_Device);
 			Global.m_goodiesEffect = new BasicEffect(Global.m_Device);

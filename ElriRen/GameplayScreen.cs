@@ -22,7 +22,7 @@ namespace ElriRen
     {
         #region Fields
 
-        public int countLife =4;
+        public int countLife = Global.PacManLife;
         public int countGhost = 0;
         public int Score = 0;
         private bool IsPacmanWin;
@@ -31,18 +31,18 @@ namespace ElriRen
         public bool IsSlowGhost;
         public bool IsSpeedPacman;
 
-        public TimeSpan pacmanAttackTime = TimeSpan.FromSeconds(15);
-        public TimeSpan pacmanSpeedTime = TimeSpan.FromSeconds(10);
-        public TimeSpan pacmanSlowGhostTime = TimeSpan.FromSeconds(10);
+        public TimeSpan pacmanAttackTime = TimeSpan.FromSeconds(Global.delayPacmanAttack);
+        public TimeSpan pacmanSpeedTime = TimeSpan.FromSeconds(Global.delayPacmanSpeed);
+        public TimeSpan pacmanSlowGhostTime = TimeSpan.FromSeconds(Global.delayGhostSlow);
 
         TimeSpan startScreenTime = TimeSpan.FromSeconds(1);
-        int StartScreenCount = 4;
+        int StartScreenCount = Global.delayBeforeStart;
         public bool IsStartScreen = true;
         public bool IsGameOver;
         public bool IsGameActive = true;
 
         public float fScore;
-        public TimeSpan startAnimation = TimeSpan.FromSeconds(3);
+        public TimeSpan startAnimation = TimeSpan.FromSeconds(Global.delayAnimation);
         public int numAnimation;
 
         readonly float angularVelocity = MathHelper.ToRadians(1.5f);
@@ -211,7 +211,7 @@ namespace ElriRen
 
             IsStartScreen = true;
             startScreenTime = TimeSpan.FromSeconds(1);
-            StartScreenCount = 4;
+            StartScreenCount = Global.delayBeforeStart;
             samplesCount = 0;
             Global.accelerometerCalibrationData = Vector3.Zero;
             samplesCalibration = Vector3.Zero;
@@ -616,7 +616,7 @@ namespace ElriRen
                             // The countdown ticks once per second while StartScreenCount runs 4,
                             // 3, 2, 1. The second argument rises with each tick: 0/7, 1/7, 2/7,
                             // then 3/7.
-                            AudioManager.PlaySound("attente",(4- StartScreenCount)/7.0f);
+                            AudioManager.PlaySound("attente",(Global.delayBeforeStart - StartScreenCount)/7.0f);
                             StartScreenCount--;
 
                         }
@@ -730,7 +730,7 @@ namespace ElriRen
                                         g.IsDead = true;
                                         pacman.IsRunning = false;
 
-                                        startAnimation = TimeSpan.FromSeconds(3);
+                                        startAnimation = TimeSpan.FromSeconds(Global.delayAnimation);
                                         numAnimation = 2;
                                         m_DeadGhost = g;
                                     }
@@ -742,7 +742,7 @@ namespace ElriRen
                                         g.IsRunning = false;
                                         g.IsEating = true;
 
-                                        startAnimation = TimeSpan.FromSeconds(3);
+                                        startAnimation = TimeSpan.FromSeconds(Global.delayAnimation);
                                         numAnimation = 1;
                                         m_DeadGhost = g;
                                     }
@@ -762,14 +762,14 @@ namespace ElriRen
                             // startAnimation runs from 3 seconds down to 0, so the Lerp factor
                             // falls from 1 to 0. For example, at 1.5 s left pacman's scale is
                             // 0.505 and the camera distance is 0.85.
-                            pacman.Scale = MathHelper.Lerp(0.01f, 1.0f, (float)startAnimation.TotalSeconds / 3);
+                            pacman.Scale = MathHelper.Lerp(0.01f, 1.0f, (float)startAnimation.TotalSeconds / Global.delayAnimation);
                             // As the camera zooms toward 0.2, it passes below the 0.7 threshold,
                             // and Draw stops rendering pacman's own model.
-                            Global.camFollow.cameraDistance = MathHelper.Lerp(0.2f, 1.5f, (float)startAnimation.TotalSeconds / 3);
+                            Global.camFollow.cameraDistance = MathHelper.Lerp(Global.initCameraDistance, 1.5f, (float)startAnimation.TotalSeconds / Global.delayAnimation);
                         }
                         else if (numAnimation == 2)
                         {
-                            m_DeadGhost.Scale = MathHelper.Lerp(0.0f, 1.0f, (float)startAnimation.TotalSeconds / 3);
+                            m_DeadGhost.Scale = MathHelper.Lerp(0.0f, 1.0f, (float)startAnimation.TotalSeconds / Global.delayAnimation);
                         }
 
                     }
@@ -807,8 +807,8 @@ namespace ElriRen
                                 Global.accelerometerCalibrationData = Vector3.Zero;
                                 samplesCalibration = Vector3.Zero;
                                 startScreenTime = TimeSpan.FromSeconds(1);
-                                StartScreenCount = 4;
-                                Global.camFollow.cameraDistance = 0.2f;
+                                StartScreenCount = Global.delayBeforeStart;
+                                Global.camFollow.cameraDistance = Global.initCameraDistance;
                                 GhostsGoStart();
                                 RestaureGoodies();
                             }
@@ -855,8 +855,8 @@ namespace ElriRen
                                 Global.accelerometerCalibrationData = Vector3.Zero;
                                 samplesCalibration = Vector3.Zero;
                                 startScreenTime = TimeSpan.FromSeconds(1);
-                                StartScreenCount = 4;
-                                Global.camFollow.cameraDistance = 0.2f;
+                                StartScreenCount = Global.delayBeforeStart;
+                                Global.camFollow.cameraDistance = Global.initCameraDistance;
                                 GhostsGoStart();
                                 RestaureGoodies();
                             }
@@ -1225,8 +1225,8 @@ namespace ElriRen
                     }
                     else
                     {
-                        // The ranking is shown out of a fixed 8 places.
-                        end += string.Format("You got a High Score : {0} / {1}\n", rang.ToString(), 8);
+                        // The ranking is shown out of the MAX_ENTRIES places a level keeps.
+                        end += string.Format("You got a High Score : {0} / {1}\n", rang.ToString(), HighScore.MAX_ENTRIES);
                     }
                 }
             }

@@ -210,8 +210,7 @@ namespace ElriRen
             // Each open node is drawn as a new Goodies object.
             foreach (ANode node in m_AStarPath.m_OpenList)
             {
-                Game game = gamePlayScreen.ScreenManager.Game;
-                Goodies go = new Goodies(game, 0.08f, "Pacman", "MarbleYellow", node.m_CurrentNode.Position, 3f, Color.Red);
+                Goodies go = new Goodies(gamePlayScreen.ScreenManager.Game, 0.08f, "Pacman", "MarbleYellow", node.m_CurrentNode.Position, 3f, Color.Red);
                 go.Initialize();
                 go.Draw(new GameTime(), true);
             }
@@ -228,7 +227,7 @@ namespace ElriRen
             if (IsWaiting)
             {
                 // A waiting enemy spins in yaw with an amplitude of ±π.
-                Rotation.X = (float)Math.Sin((double)(TimeToStart * 1.50f)) * MathHelper.Pi;
+                Rotation.X = (float)Math.Sin(TimeToStart * 1.50f) * MathHelper.Pi;
                 Rotation.Y = 0;
                 Rotation.Z = 0;
                 FinalWorldTransforms = Matrix.CreateScale(new Vector3(2f, 1.0f, 2f));
@@ -255,7 +254,7 @@ namespace ElriRen
             if (gamePlayScreen.IsPacmanAttack)
             {
                 // The blue emission pulses while the hero holds the Attack power-up.
-                emmissiveColor.Z = ((float)(Math.Sin((double)(TimeTotal * 15)) + 1)) / 2;
+                emmissiveColor.Z = ((float)(Math.Sin(TimeTotal * 15) + 1)) / 2;
             }
             else
             {

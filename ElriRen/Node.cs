@@ -25,7 +25,7 @@ namespace ElriRen
             j = pj;
             k = pk;
             // Grid coordinates times cell size, e.g. (2,0,1) with psize 10 gives (20,0,10).
-            Position = new Vector3((float)(i * psize), (float)(j * psize), (float)(k * psize));
+            Position = new Vector3(i * psize, j * psize, k * psize);
             modelMoving = null;
 
             // Runs after Position is set because the collectible is placed at it.

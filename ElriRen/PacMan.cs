@@ -168,7 +168,7 @@ namespace ElriRen
                 {
                     // Random pitch between -0.15 and +0.149 (Next(300) gives 0..299, /1000), so
                     // repeated dot sounds vary.
-                    float pitch = -0.15f + (float)(Global.Alea.Next(300)) / 1000f;
+                    float pitch = -0.15f + Global.Alea.Next(300) / 1000f;
                     AudioManager.PlaySound("eat_dot" , pitch);
                     CurrentNode.Good = typeGoodies.None;
                     CurrentNode.modelGoodies = null;
@@ -196,7 +196,7 @@ namespace ElriRen
                     gamePlayScreen.IsPacmanAttack = true;
                     gamePlayScreen.IsSlowGhost = false;
                     gamePlayScreen.IsSpeedPacman = false;
-                    gamePlayScreen.pacmanAttackTime = TimeSpan.FromSeconds(15);
+                    gamePlayScreen.pacmanAttackTime = TimeSpan.FromSeconds(Global.delayPacmanAttack);
                 }
                 else if (CurrentNode.Good == typeGoodies.SlowGhost)
                 {
@@ -208,7 +208,7 @@ namespace ElriRen
                     gamePlayScreen.IsPacmanAttack = false;
                     gamePlayScreen.IsSlowGhost = true;
                     gamePlayScreen.IsSpeedPacman = false;
-                    gamePlayScreen.pacmanSlowGhostTime = TimeSpan.FromSeconds(10);
+                    gamePlayScreen.pacmanSlowGhostTime = TimeSpan.FromSeconds(Global.delayGhostSlow);
                 }
                 else if (CurrentNode.Good == typeGoodies.Speed)
                 {
@@ -220,7 +220,7 @@ namespace ElriRen
                     gamePlayScreen.IsPacmanAttack = false;
                     gamePlayScreen.IsSlowGhost = false;
                     gamePlayScreen.IsSpeedPacman = true;
-                    gamePlayScreen.pacmanSpeedTime = TimeSpan.FromSeconds(10);
+                    gamePlayScreen.pacmanSpeedTime = TimeSpan.FromSeconds(Global.delayPacmanSpeed);
                 }
                 else if (CurrentNode.Good == typeGoodies.Dead)
                 {
@@ -234,7 +234,7 @@ namespace ElriRen
                     // An explosion stops the hero and silences the ghosts while a 3-second
                     // animation number 3 runs.
                     IsRunning = false;
-                    gamePlayScreen.startAnimation = TimeSpan.FromSeconds(3);
+                    gamePlayScreen.startAnimation = TimeSpan.FromSeconds(Global.delayAnimation);
                     gamePlayScreen.numAnimation = 3;
                 }
 
@@ -420,7 +420,7 @@ namespace ElriRen
             {
                 // While the Attack power-up is active, red emission pulses between 0 and 1, about
                 // 2.4 times per second (15 rad/s).
-                emmissiveColor.X = ((float)(Math.Sin((double)(TimeTotal * 15)) + 1)) / 2;
+                emmissiveColor.X = ((float)(Math.Sin(TimeTotal * 15) + 1)) / 2;
             }
             else
             {
