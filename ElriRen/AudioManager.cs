@@ -155,14 +155,14 @@ namespace ElriRen
         }
 
         //#LPG
-        public static SoundEffectInstance LPGPlay(int num)
+        public static SoundEffectInstance LPGPlay(int index)
         {
             SoundEffectInstance sei = null;
 
             if (Global.UseMusic)
             {
-                // num indexes LPGNames, so only 0 to 2 are valid.
-                SoundEffect se = audioManager.Game.Content.Load<SoundEffect>(soundLocation + audioManager.LPGNames[num]);
+                // index indexes LPGNames, so only 0 to 2 are valid.
+                SoundEffect se = audioManager.Game.Content.Load<SoundEffect>(soundLocation + audioManager.LPGNames[index]);
                 sei = se.CreateInstance();
                 sei.IsLooped = true;
                 // The loop starts silent and is only heard once LPGUpdate raises the volume. It

@@ -211,16 +211,16 @@ namespace ElriRen
                                     UnlockAll = (splitted[6] == "1") ? true : false;
 
                                 // Table des levels debloques par series
-                                string s2 = new string('0', MaxSeries * MaxLevelPerSeries);
+                                string sTable = new string('0', MaxSeries * MaxLevelPerSeries);
                                 if (splitted.Length > 7)
                                 {
-                                    s2 = splitted[7];
+                                    sTable = splitted[7];
                                 }
                                 for (int i = 0; i < MaxSeries; i++)
                                 {
                                     for (int j = 0; j < MaxLevelPerSeries; j++)
                                     {
-                                        if (s2[i*MaxLevelPerSeries + j] == '1')
+                                        if (sTable[i*MaxLevelPerSeries + j] == '1')
                                         {
                                             GameLevelUnLock[i, j] = true;
                                         }
@@ -231,16 +231,16 @@ namespace ElriRen
                                 GameLevelUnLock[0, 0] = true;
 
                                 // Table des levels debloques pour le user
-                                s2 = new string('0', MaxSeries * MaxLevelPerSeries);
+                                sTable = new string('0', MaxSeries * MaxLevelPerSeries);
                                 if (splitted.Length > 8)
                                 {
-                                    s2 = splitted[8];
+                                    sTable = splitted[8];
                                 }
                                 for (int i = 0; i < MaxSeries; i++)
                                 {
                                     for (int j = 0; j < MaxLevelPerSeries; j++)
                                     {
-                                        if (s2[i * MaxLevelPerSeries + j] == '1')
+                                        if (sTable[i * MaxLevelPerSeries + j] == '1')
                                         {
                                             UserLevelUnLock[i, j] = true;
                                         }

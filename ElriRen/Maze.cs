@@ -100,8 +100,8 @@ namespace ElriRen
 
             for (int i = 0; i < this.Acteurs.Count; i++)
             {
-				// Actors of type 0 get full size 1, and all others 0.5.
-				if (this.Acteurs[i].Type == 0)
+				// The Pacman actor gets full size 1, and all others 0.5.
+				if (this.Acteurs[i].Type == (int)GameObject.ActeurType.Pacman)
 					this.Acteurs[i].Size = 1;
 				else
 					this.Acteurs[i].Size = 0.5f;
@@ -118,7 +118,7 @@ namespace ElriRen
 
         /// <summary>
         /// This expects the same DefMaze the maze was built from, so every non-null DefNode has a
-        /// matching Node. Only cells whose kind is not Goodies get CreateGoodies.
+        /// matching Node. Only cells whose kind is not Dot get CreateGoodies.
         /// </summary>
         public void RestoreGoodies(DefMaze pDefMaze)
         {

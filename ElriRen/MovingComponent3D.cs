@@ -35,7 +35,7 @@ namespace ElriRen
 		}
 		/// <summary>
 		/// Each axis sets a unit direction, an Up that is not parallel to it, and the model
-		/// rotation. AxeKneg uses the identity rotation, so the model faces -Z unrotated.
+		/// rotation. Axis.mZ uses the identity rotation, so the model faces -Z unrotated.
 		/// </summary>
 		public void SetDirection(Axis axe)
 		{
@@ -79,7 +79,7 @@ namespace ElriRen
 		}
 		/// <summary>
 		/// The first component beyond ±0.5 wins, with positives tested before negatives. For
-		/// example, (0.6, 0.7, 0) gives AxeIpos, and the zero vector falls through to AxeKneg.
+		/// example, (0.6, 0.7, 0) gives Axis.pX, and the zero vector falls through to Axis.mZ.
 		/// </summary>
 		public Axis DirectionToAxis(ref Vector3 direction)
 		{

@@ -11,30 +11,30 @@ namespace ElriRen
     {
         public static DefMaze Read(string filename)
         {
-            DefMaze mazeNodes = null;
+            DefMaze defMaze = null;
             
             XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
             using (XmlReader xmlReader = XmlReader.Create(filename, xmlReaderSettings))
             {
-                mazeNodes = IntermediateSerializer.Deserialize<DefMaze>(xmlReader, null);
+                defMaze = IntermediateSerializer.Deserialize<DefMaze>(xmlReader, null);
                 // Every cell index must lie in 0..Dimension-1; a node outside that range throws
                 // IndexOutOfRangeException, and two nodes with equal coordinates leave only the
                 // later one.
-                mazeNodes.Nodes = new DefNode[mazeNodes.Dimension, mazeNodes.Dimension, mazeNodes.Dimension];
-                foreach (DefNode node in mazeNodes.ListNode)
+                defMaze.Nodes = new DefNode[defMaze.Dimension, defMaze.Dimension, defMaze.Dimension];
+                foreach (DefNode node in defMaze.ListNode)
                 {
                     if (node != null)
                     {
                         // Positions are computed from SizeCell before the node is stored.
-                        node.CalcPosition(mazeNodes.SizeCell);
-                        mazeNodes.Nodes[node.i, node.j, node.k] = node;
+                        node.CalcPosition(defMaze.SizeCell);
+                        defMaze.Nodes[node.i, node.j, node.k] = node;
                     }
                 }
 
 
             }
 
-            return mazeNodes;
+            return defMaze;
             
         }
 
