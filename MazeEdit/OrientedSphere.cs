@@ -438,15 +438,11 @@ namespace ElriRen
         mat = mat * Matrix.CreateRotationY(gameTimeMilliSecond / m_Orbit);
 
       m_World = mat;
-      Matrix invert;
-      Matrix.Invert(ref mat, out  invert);
-      m_InvWorld = invert;
+      Matrix.Invert(ref mat, out m_InvWorld);
 
       // on positionne l'effet à l'origine
       Global.m_gameEffect.World = m_World * world;
-      EffectPassCollection effectPassCollection;
-      effectPassCollection = Global.m_gameEffect.CurrentTechnique.Passes;
-      foreach (EffectPass pass in effectPassCollection)
+      foreach (EffectPass pass in Global.m_gameEffect.CurrentTechnique.Passes)
         {
 
         pass.Apply();

@@ -163,7 +163,7 @@ namespace ElriRen
                 {}
             }
             listTrack = new List<string>();
-            int num = 1;
+            int trackNumber = 1;
             try
             {
                 // Tracks are probed the same way: "Track1", "Track2", … until Load fails. Each
@@ -171,7 +171,7 @@ namespace ElriRen
                 // listTrack.
                 for (; ; )
                 {
-                    string tname = string.Format("Music\\Track{0}", num++);
+                    string tname = string.Format("Music\\Track{0}", trackNumber++);
                     Song song = Global.Content.Load<Song>(tname);
                     listTrack.Add(tname);
                 }
@@ -680,10 +680,10 @@ namespace ElriRen
         }
         
 
-        public Image GetTexture(int num)
+        public Image GetTexture(int index)
         {
             // Wall textures are converted to System.Drawing images once, on first request, and
-            // cached. A num at or beyond the count returns null.
+            // cached. An index at or beyond the count returns null.
             if (wallImage == null)
             {
                 wallImage = new List<Image>();
@@ -692,9 +692,9 @@ namespace ElriRen
                     wallImage.Add(Texture2Image(tex));
                 }
             }
-            if (num < wallImage.Count)
+            if (index < wallImage.Count)
             {
-                return (wallImage[num]);
+                return (wallImage[index]);
             }
             return null;
         }
