@@ -21,7 +21,7 @@ namespace ElriRen.Tests
                 GameplayScreen screen = TestGame.Play(g, def);
                 def.Nodes[0, 0, 0].Good = good;
                 Maze maze = new Maze(screen, def);
-                PacMan pacman = new PacMan(screen, new Acteur(Vector3.Zero, Axis.pX, 0, 1));
+                PacMan pacman = new PacMan(screen, new Acteur(Vector3.Zero, Axis.pX, (int)GameObject.ActeurType.Pacman, 1));
                 pacman.Maze = maze;
                 pacman.NewPosition(new GameTime(), 0f);
                 pacman.Initialize();
@@ -34,7 +34,7 @@ namespace ElriRen.Tests
                 Assert.Equal(typeGoodies.None, maze.Nodes[0, 0, 0].Good);
                 Assert.Null(maze.Nodes[0, 0, 0].modelGoodies);
                 Assert.Equal(good == typeGoodies.Dot ? dots - 1 : dots, screen.resteGoodies);
-                Assert.Equal(good == typeGoodies.Life ? 5 : 4, screen.countLife);
+                Assert.Equal(good == typeGoodies.Life ? Global.PacManLife + 1 : Global.PacManLife, screen.countLife);
                 Assert.Equal(good == typeGoodies.Attack, screen.IsPacmanAttack);
                 Assert.Equal(good == typeGoodies.SlowGhost, screen.IsSlowGhost);
                 Assert.Equal(good == typeGoodies.Speed, screen.IsSpeedPacman);

@@ -87,19 +87,19 @@ namespace ElriRen.Tests
                 bool[,] unlock = userLevel ? Global.UserLevelUnLock : Global.GameLevelUnLock;
                 Array.Clear(exist);
                 exist[0, 1] = exist[0, 2] = true;
-                GameplayScreen game = new GameplayScreen();
-                game.ScreenManager = TestGame.Screens(g);
-                game.LoadAssets();
-                TestGame.Screens(g).AddScreen(game, null);
-                game.IsStartScreen = false;
+                GameplayScreen screen = new GameplayScreen();
+                screen.ScreenManager = TestGame.Screens(g);
+                screen.LoadAssets();
+                TestGame.Screens(g).AddScreen(screen, null);
+                screen.IsStartScreen = false;
 
-                game.resteGoodies = 0;
+                screen.resteGoodies = 0;
                 GameTime frame = new GameTime(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1 / 30.0));
-                game.Update(frame, false, false);
-                Assert.True(game.IsGameOver);
+                screen.Update(frame, false, false);
+                Assert.True(screen.IsGameOver);
                 InputState input = new InputState();
                 input.Gestures.Add(new GestureSample(GestureType.Tap, TimeSpan.Zero, Vector2.Zero, Vector2.Zero, Vector2.Zero, Vector2.Zero));
-                game.HandleInput(input);
+                screen.HandleInput(input);
 
                 Global.ModeUser = false;
                 HighScore best = HighScore.SearchHighScore(1, 2);
@@ -111,7 +111,7 @@ namespace ElriRen.Tests
                 {
                     Assert.Equal("Tester", best.Name);
                     // The score is set when the level is won, before any drawing.
-                    Assert.Equal(game.Score, best.Score);
+                    Assert.Equal(screen.Score, best.Score);
                     Assert.True(best.Score > 0);
                 }
                 Assert.True(unlock[0, 2]);

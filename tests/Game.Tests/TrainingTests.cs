@@ -16,27 +16,27 @@ namespace ElriRen.Tests
         {
             Global.ModeUser = false;
             Global.RunTestMaze = SelectAndLoadingScreen.LevelFile(1, 1);
-            GameplayScreen game = new GameplayScreen();
-            game.ScreenManager = TestGame.Screens(g);
-            game.LoadAssets();
-            TestGame.Screens(g).AddScreen(game, null);
-            game.IsStartScreen = false;
-            return game;
+            GameplayScreen screen = new GameplayScreen();
+            screen.ScreenManager = TestGame.Screens(g);
+            screen.LoadAssets();
+            TestGame.Screens(g).AddScreen(screen, null);
+            screen.IsStartScreen = false;
+            return screen;
         }
 
         /// <summary>Draws the popup, then taps its OK area.</summary>
-        static void TapOk(GameplayScreen game)
+        static void TapOk(GameplayScreen screen)
         {
-            game.Draw(frame);
-            Rectangle ok = (Rectangle)typeof(GameplayScreen).GetField("rectTrainingOk", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            screen.Draw(frame);
+            Rectangle ok = (Rectangle)typeof(GameplayScreen).GetField("rectTrainingOk", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
             InputState input = new InputState();
             input.Gestures.Add(new GestureSample(GestureType.Tap, TimeSpan.Zero, ok.Center.ToVector2(), Vector2.Zero, Vector2.Zero, Vector2.Zero));
-            game.HandleInput(input);
+            screen.HandleInput(input);
         }
 
-        static string Active(GameplayScreen game)
+        static string Active(GameplayScreen screen)
         {
-            return string.Concat(game.ListPausePoint.Where(t => t.Active).Select(t => t.Id));
+            return string.Concat(screen.ListPausePoint.Where(t => t.Active).Select(t => t.Id));
         }
 
         [Fact]
@@ -44,20 +44,20 @@ namespace ElriRen.Tests
         {
             TestGame.Run(g =>
             {
-                GameplayScreen game = PlayTraining(g);
-                Assert.True(game.IsTraining);
-                Assert.Equal("ABC", Active(game));
+                GameplayScreen screen = PlayTraining(g);
+                Assert.True(screen.IsTraining);
+                Assert.Equal("ABC", Active(screen));
 
-                for (int i = 0; i < 300 && !game.IsTrainingPause; i++)
+                for (int i = 0; i < 300 && !screen.IsTrainingPause; i++)
                 {
-                    game.Update(frame, false, false);
+                    screen.Update(frame, false, false);
                 }
-                Assert.Equal("A", game.pointTraining.Id);
-                Assert.Equal(new Vector3(3, 0, 0), new Vector3(game.pacman.CurrentI, game.pacman.CurrentJ, game.pacman.CurrentK));
+                Assert.Equal("A", screen.pointTraining.Id);
+                Assert.Equal(new Vector3(3, 0, 0), new Vector3(screen.pacman.CurrentI, screen.pacman.CurrentJ, screen.pacman.CurrentK));
 
-                TapOk(game);
-                Assert.False(game.IsTrainingPause);
-                Assert.Equal("BC", Active(game));
+                TapOk(screen);
+                Assert.False(screen.IsTrainingPause);
+                Assert.Equal("BC", Active(screen));
             });
         }
 
@@ -66,17 +66,17 @@ namespace ElriRen.Tests
         {
             TestGame.Run(g =>
             {
-                GameplayScreen game = PlayTraining(g);
+                GameplayScreen screen = PlayTraining(g);
                 foreach (string id in new[] { "C", "D", "F" })
                 {
                     // The hero is put on the step's cell and runs into it.
-                    game.pacman.Position = game.ListPausePoint.First(t => t.Id == id).Position;
-                    game.pacman.NewPosition(new GameTime(TimeSpan.Zero, TimeSpan.Zero), 0.0f);
-                    game.Update(frame, false, false);
-                    Assert.Equal(id, game.pointTraining.Id);
-                    TapOk(game);
+                    screen.pacman.Position = screen.ListPausePoint.First(t => t.Id == id).Position;
+                    screen.pacman.NewPosition(new GameTime(TimeSpan.Zero, TimeSpan.Zero), 0.0f);
+                    screen.Update(frame, false, false);
+                    Assert.Equal(id, screen.pointTraining.Id);
+                    TapOk(screen);
                 }
-                Assert.Equal("ABEG", Active(game));
+                Assert.Equal("ABEG", Active(screen));
             });
         }
     }
