@@ -505,7 +505,7 @@ namespace ElriRen
             if (gesture.GestureType == GestureType.Flick)
             {
                 // A flick is resolved to the axis with the larger movement. Screen Y grows
-                // downward, so a downward flick maps to Front and an upward flick maps to Back,
+                // downward, so a downward flick maps to mY and an upward flick maps to pY,
                 // matching the arrow keys.
                 if (Math.Abs(gesture.Delta.X) > Math.Abs(gesture.Delta.Y))
                 {

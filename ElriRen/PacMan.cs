@@ -162,7 +162,7 @@ namespace ElriRen
             // Si le déplace est possible (sans mur), Pacman bouge
             if (Maze.IsCenterNode(ref Position, CurrAxe3D))
             {
-                // Each goodie is consumed only once, by resetting Good to No and clearing its
+                // Each goodie is consumed only once, by resetting Good to None and clearing its
                 // model.
                 if (CurrentNode.Good == typeGoodies.Dot)
                 {
