@@ -241,14 +241,13 @@ namespace ElriRen
 			
 			this.buildMaze.Draw(this.buildMaze.OriginalWorldTransforms, modeRadar);
 
-			RasterizerState rasterizerState1 = new RasterizerState();
-            RasterizerState rasterizerState2 = new RasterizerState();
+            RasterizerState rasterizerState = new RasterizerState();
 			
-			 rasterizerState2.CullMode = CullMode.CullCounterClockwiseFace;
-                        rasterizerState2.FillMode = FillMode.Solid;
+			 rasterizerState.CullMode = CullMode.CullCounterClockwiseFace;
+                        rasterizerState.FillMode = FillMode.Solid;
                         // This state is set after the maze walls are drawn and stays on the device
                         // after this method returns.
-                        GraphicsDevice.RasterizerState = rasterizerState2;
+                        GraphicsDevice.RasterizerState = rasterizerState;
 
                         for (int i = 0; i < Dimension; i++)
                             for (int j = 0; j < Dimension; j++)
