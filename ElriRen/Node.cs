@@ -37,7 +37,7 @@ namespace ElriRen
                 // The modulo cycles shortcut indices through the palette, e.g. with 4 colours
                 // index 5 takes colour 1.
                 Color color = Global.colorShorcut[pShortcut.Index%Global.colorShorcut.GetLength(0)];
-                shortcut = new CubeDeco(Position, (float)0.8, color); 
+                shortcut = new CubeDeco(Position, 0.8f, color); 
                 shortcut.InitializePrimitive(game.GraphicsDevice);
             }
         }
@@ -48,32 +48,32 @@ namespace ElriRen
             Good = type;
             if(Good == typeGoodies.Dot)
             {
-                    modelGoodies = new Goodies(game, (float)0.08, "Pacman", "MarbleYellow", Position, (float)2.5, Color.Yellow);
+                    modelGoodies = new Goodies(game, 0.08f, "Pacman", "MarbleYellow", Position, 2.5f, Color.Yellow);
                     modelGoodies.Initialize();
             }
             else if(Good == typeGoodies.Attack)
             {
-                    modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleRed", Position, (float)1, Color.Red);
+                    modelGoodies = new Goodies(game, 0.30f, "Pacman", "MarbleRed", Position, 1f, Color.Red);
                     modelGoodies.Initialize();
             }
             else if (Good == typeGoodies.Life)
             {
-                modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleBlue", Position, (float)1, Color.Blue);
+                modelGoodies = new Goodies(game, 0.30f, "Pacman", "MarbleBlue", Position, 1f, Color.Blue);
                 modelGoodies.Initialize();
             }
             else if (Good == typeGoodies.SlowGhost)
             {
-                modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleOrange", Position, (float)1, Color.Orange);
+                modelGoodies = new Goodies(game, 0.30f, "Pacman", "MarbleOrange", Position, 1f, Color.Orange);
                 modelGoodies.Initialize();
             }
             else if (Good == typeGoodies.Speed)
             {
-                modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleViolet", Position, (float)1, Color.DarkViolet);
+                modelGoodies = new Goodies(game, 0.30f, "Pacman", "MarbleViolet", Position, 1f, Color.DarkViolet);
                 modelGoodies.Initialize();
             }
             else if (Good == typeGoodies.Dead)
             {
-                modelGoodies = new Goodies(game, (float)0.30, "Pacman", "MarbleBlack", Position, (float)1, Color.DarkSlateGray);
+                modelGoodies = new Goodies(game, 0.30f, "Pacman", "MarbleBlack", Position, 1f, Color.DarkSlateGray);
                 modelGoodies.Initialize();
             }
 
