@@ -197,7 +197,7 @@ namespace ElriRen
 
 			// The background is added first so it sits beneath the high score screen.
 			ScreenManager.AddScreen(new BackgroundScreen(), null);
-			ScreenManager.AddScreen(new HighScoreScreen(1, 1), null);;
+			ScreenManager.AddScreen(new HighScoreScreen(1, 1), null);
 
 		}
 
@@ -209,7 +209,7 @@ namespace ElriRen
 			}
 
 			ScreenManager.AddScreen(new BackgroundScreen(), null);
-			ScreenManager.AddScreen(new OptionMenuScreen(), null);;
+			ScreenManager.AddScreen(new OptionMenuScreen(), null);
 		}
 		void AboutMenuEntrySelected( object sender, EventArgs e )
 		{
