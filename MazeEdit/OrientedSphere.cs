@@ -276,7 +276,7 @@ namespace ElriRen
       {
       //// We check if we have already cut this edge first
 
-      // make sure pointindex1 is smaller. 
+      // put the smaller index first.
 
       bool firstIsSmaller = p1 < p2;
       // Sorting makes edges (a,b) and (b,a) share a cache entry, so neighbouring triangles reuse
@@ -296,15 +296,15 @@ namespace ElriRen
       // not in cache
 
       // make the vertex
-      MarqueSphereVert p11 = list[p1];
-      MarqueSphereVert p22 = list[p2];
+      MarqueSphereVert point1 = list[p1];
+      MarqueSphereVert point2 = list[p2];
 
 
 
 
       // The chord midpoint lies inside the sphere; funAddVertexSphere pushes it back out to
       // m_Radius.
-      Vector3 middle = new Vector3((p11.InitPos.X + p22.InitPos.X) / 2f, (p11.InitPos.Y + p22.InitPos.Y) / 2f, (p11.InitPos.Z + p22.InitPos.Z) / 2f);
+      Vector3 middle = new Vector3((point1.InitPos.X + point2.InitPos.X) / 2f, (point1.InitPos.Y + point2.InitPos.Y) / 2f, (point1.InitPos.Z + point2.InitPos.Z) / 2f);
       int i = funAddVertexSphere(list, middle);
 
       // store it, return index
