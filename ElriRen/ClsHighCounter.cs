@@ -34,7 +34,7 @@ namespace ElriRen {
                 if (freq != 0) {
                     // Ticks divided by ticks per second gives seconds, times 1000 gives ms: 30000
                     // ticks at 10,000,000 per second is 3.0 ms.
-                    retour = ((double)(fin - m_debut)) / ((double)freq) * 1000.0;
+                    retour = ((double)(fin - m_debut)) / freq * 1000.0;
                     return retour;
                 }
             }
@@ -79,7 +79,7 @@ namespace ElriRen {
             ok = QueryPerformanceCounter(ref fin);
             if (ok != 0) {
                 ok = QueryPerformanceFrequency(ref freq);
-                return ((double)(fin - p_ctr)) / ((double)freq) * 1000;
+                return ((double)(fin - p_ctr)) / freq * 1000;
             }
             return 0.0;
         }
@@ -91,7 +91,7 @@ namespace ElriRen {
             double diff;
             if (ok != 0) {
                 ok = QueryPerformanceFrequency(ref freq);
-                diff = ((double)(fin - p_ctr)) / ((double)freq) * 1000;
+                diff = ((double)(fin - p_ctr)) / freq * 1000;
             }
         }
     }
