@@ -191,7 +191,7 @@ namespace ElriRen
 		{
 			Position.X = Maze.CenterNode(CurrentI);
 			Position.Y = Maze.CenterNode(CurrentJ);
-			Position.Z = Maze.CenterNode(CurrentK); ;
+			Position.Z = Maze.CenterNode(CurrentK);
 		}
 		#endregion
 	}

@@ -393,7 +393,7 @@ namespace ElriRen
                 {
                     // The axis cross is drawn at the current cell. The translation is applied
                     // before m_world so the cross turns with the maze.
-                    xform = Microsoft.Xna.Framework.Matrix.CreateTranslation(new Vector3(parent.defMaze.CurrentI, parent.defMaze.CurrentJ, parent.defMaze.CurrentK)) * m_world; ;
+                    xform = Microsoft.Xna.Framework.Matrix.CreateTranslation(new Vector3(parent.defMaze.CurrentI, parent.defMaze.CurrentJ, parent.defMaze.CurrentK)) * m_world;
                 }
                 else
                 {
