@@ -13,7 +13,7 @@ namespace ElriRen
     /// </summary>
     public class HighScore
     {
-        private const string finemame = @"HighScoreMaze.dat";
+        private const string filename = @"HighScoreMaze.dat";
         public const int MAX_ENTRIES = 8;
         public static List<HighScore> HighScores;
         public int Serie;
@@ -42,7 +42,7 @@ namespace ElriRen
                 using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForAssembly())
                 {
                     DeleteScores();
-                    using (IsolatedStorageFileStream stream = storage.CreateFile(finemame))
+                    using (IsolatedStorageFileStream stream = storage.CreateFile(filename))
                     {
                         using (BinaryWriter writer = new BinaryWriter(stream))
                         {
@@ -64,9 +64,9 @@ namespace ElriRen
         {
             using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForAssembly())
             {
-                if (storage.FileExists(finemame))
+                if (storage.FileExists(filename))
                 {
-                    storage.DeleteFile(finemame);
+                    storage.DeleteFile(filename);
                 }
 
             }
@@ -87,10 +87,10 @@ namespace ElriRen
             HighScores = new List<HighScore>();
             using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForAssembly())
             {
-                if (storage.FileExists(finemame))
+                if (storage.FileExists(filename))
                 {
 
-                    using (IsolatedStorageFileStream stream = storage.OpenFile(finemame, FileMode.Open, FileAccess.Read))
+                    using (IsolatedStorageFileStream stream = storage.OpenFile(filename, FileMode.Open, FileAccess.Read))
                     {
                         using (BinaryReader reader = new BinaryReader(stream))
                         {

@@ -9,7 +9,7 @@ namespace ElriRen
     {
         private const int nbrfleche=15; // 15, nivaux de fleches sur chaque axe
         private const float fleche=0.4f; // la longueur des fleches
-        private const float distfleche = 0.2f; // 0.2, l'ecart des fĂ©leches du milieu de l'axe
+        private const float distfleche = 0.2f; // 0.2, l'ecart des flèches du milieu de l'axe
 
         VertexPositionColor[] vertices;
         int nbrvertice;
