@@ -9,7 +9,7 @@ namespace ElriRen
     {
         private const int nbrfleche=15; // 15, nivaux de fleches sur chaque axe
         private const float fleche=0.4f; // la longueur des fleches
-        private const float distfleche = 0.2f; // 0.2, l'ecart des flèches du milieu de l'axe
+        private const float distfleche = 0.2f; // 0.2, l'ecart des féleches du milieu de l'axe
 
         VertexPositionColor[] vertices;
         int nbrvertice;
@@ -35,7 +35,7 @@ namespace ElriRen
             // so nbrvertice, not the array length, is what Draw uses as the count.
             vertices = new VertexPositionColor[714];
 
-            // ligne de dĂ©part
+            // ligne de départ
             vertices[nbrvertice++] = new VertexPositionColor(new Vector3(-lenght, 0f, 0f), Color.Red);
             vertices[nbrvertice++] = new VertexPositionColor(new Vector3( lenght, 0f, 0f), Color.Red);
             vertices[nbrvertice++] = new VertexPositionColor(new Vector3(0f, -lenght, 0f), Color.Green);
@@ -43,14 +43,14 @@ namespace ElriRen
             vertices[nbrvertice++] = new VertexPositionColor(new Vector3(0f, 0f, -lenght), Color.Blue);
             vertices[nbrvertice++] = new VertexPositionColor(new Vector3(0f, 0f,  lenght), Color.Blue);
 
-            // les fĂ©lĂ©ches       
+            // les féléches       
             for (int i = 0; i < 2 * nbrfleche; i++)
-            { // on fait -15 a +15 14 Ă©tant Ă  l'origine
+            { // on fait -15 a +15 14 étant à l'origine
                 float pos;
                 // i = 14 gives pos = 0. Skipping it leaves 29 arrow levels and no spike piled on
                 // the origin.
                 if (i != 14)
-                { // on Ă©conte l'origine sinon on a un pique
+                { // on éconte l'origine sinon on a un pique
                     // Steps run from -lenght + lenght/15 up to +lenght. For example, lenght = 15
                     // gives step 1 and pos = -14 … 15, with 0 skipped.
                     pos = (i + 1) * (lenght / nbrfleche) - lenght;
@@ -144,8 +144,8 @@ namespace ElriRen
         /// <summary>
         /// Ajoute un segment a la liste
         /// </summary>
-        /// <param name="dep">point de dĂ©part</param>
-        /// <param name="arr">point d'arrivĂ©e</param>
+        /// <param name="dep">point de départ</param>
+        /// <param name="arr">point d'arrivée</param>
         /// <param name="col">Couleur du segment</param>
         public void AddSegment(Vector3 dep, Vector3 arr, Color col)
         {
@@ -156,10 +156,10 @@ namespace ElriRen
         /// <summary>
         /// Ajoute un segment a la liste
         /// </summary>
-        /// <param name="dep">point de dĂ©part</param>
-        /// <param name="arr">point d'arrivĂ©e</param>
-        /// <param name="cold">Couleur du point de dĂ©part</param>
-        /// <param name="colf">Couleur du point d'arrivĂ©e</param>
+        /// <param name="dep">point de départ</param>
+        /// <param name="arr">point d'arrivée</param>
+        /// <param name="cold">Couleur du point de départ</param>
+        /// <param name="colf">Couleur du point d'arrivée</param>
         public void AddSegment(Vector3 dep, Vector3 arr, Color cold, Color colf)
         {
             m_ListVertices.Add(new VertexPositionColor(dep, cold));
