@@ -305,7 +305,7 @@ namespace ElriRen
                 // drag moves along Z only.
                 if ((m_CurentMouseState.LeftButton == ButtonState.Pressed) && (m_CurentMouseState.RightButton == ButtonState.Pressed))
                 {
-                    Position = Position + new Vector3(0.0f, 0.0f, (m_CurentMouseState.Y - (float)m_LastMouseState.Y) * m_ElapseUpdate * SPEED_MOVE);
+                    Position = Position + new Vector3(0.0f, 0.0f, (m_CurentMouseState.Y - m_LastMouseState.Y) * m_ElapseUpdate * SPEED_MOVE);
                 }
                 else if (m_CurentMouseState.RightButton == ButtonState.Pressed)
                 {
