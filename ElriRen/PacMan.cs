@@ -357,7 +357,7 @@ namespace ElriRen
 
         private int SearchOpenMaze(Node node, List<Axis> listAxis)
         {
-            int m_PosOpen = 0;
+            int posOpen = 0;
             if (node != null)
             {
                 //test tous les axes contenus dans la liste
@@ -379,11 +379,11 @@ namespace ElriRen
                         }
 
                         // Calculer la position du Node sur l'écran 2D pour trouver s'il est visible
-                        Vector3 pos_proj = Position + Direction;
+                        Vector3 target = Position + Direction;
                         // The view is built from the hero's own position and heading, not from the
                         // follow camera's position.
                         Matrix viewMT;
-                        Matrix.CreateLookAt(ref Position, ref pos_proj, ref Global.camFollow.cameraUpDirection, out viewMT);
+                        Matrix.CreateLookAt(ref Position, ref target, ref Global.camFollow.cameraUpDirection, out viewMT);
 
                         Vector3 posProj = Global.gameViewport.Project(posnode, Global.camFollow.m_projMatrix, viewMT, Matrix.Identity);
 
@@ -393,15 +393,15 @@ namespace ElriRen
                             // Thresholds split the screen into bands. On an 800-wide screen, left
                             // is below 320 and right is above about 533; the middle band sets no
                             // flag.
-                            if (posProj.X < Global.gameViewport.Width / 2.5f) m_PosOpen |= 1;
-                            if (posProj.Y < Global.gameViewport.Height / 2.5f) m_PosOpen |= 2;
-                            if (posProj.X > Global.gameViewport.Width / 1.5f) m_PosOpen |= 4;
-                            if (posProj.Y > Global.gameViewport.Height / 1.5f) m_PosOpen |= 8;
+                            if (posProj.X < Global.gameViewport.Width / 2.5f) posOpen |= 1;
+                            if (posProj.Y < Global.gameViewport.Height / 2.5f) posOpen |= 2;
+                            if (posProj.X > Global.gameViewport.Width / 1.5f) posOpen |= 4;
+                            if (posProj.Y > Global.gameViewport.Height / 1.5f) posOpen |= 8;
                         }
                     }
                 }
             }
-            return m_PosOpen;
+            return posOpen;
         }
 
         public void Base(GameTime gameTime)
