@@ -606,10 +606,9 @@ namespace ElriRen
                     // frame before the start screen ends.
                     if (StartScreenCount > 0)
                     {
-                        // The first tick happens on the very first frame, because Restart and the
-                        // life-loss paths reset startScreenTime to one second only after it has
-                        // been consumed. In practice the timer is checked before it is
-                        // decremented, so a full second passes between later ticks.
+                        // Restart and the life-loss paths set startScreenTime to one second, so the
+                        // first tick comes one second after the start and a full second passes
+                        // between later ticks.
                         if (startScreenTime.Ticks <= 0)
                         {
                             startScreenTime = TimeSpan.FromSeconds(1);
