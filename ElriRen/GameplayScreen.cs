@@ -1247,18 +1247,17 @@ namespace ElriRen
         /// <param name="gameTime">The game time.</param>
         private void DrawStartGame(GameTime gameTime)
         {
-            string end;
+            string text;
             if (StartScreenCount == 0)
-                end = "Go!";
+                text = "Go!";
             else
-                end = StartScreenCount.ToString();
+                text = StartScreenCount.ToString();
 
-            Vector2 textSize = timeFont.MeasureString(end);
-            Vector2 position;
+            Vector2 textSize = timeFont.MeasureString(text);
             Viewport v = ScreenManager.GraphicsDevice.Viewport;
-            position = (new Vector2(v.Width, ScreenManager.GraphicsDevice.Viewport.Height) - textSize) / 2;
+            Vector2 position = (new Vector2(v.Width, v.Height) - textSize) / 2;
 
-            ScreenManager.SpriteBatch.DrawString(timeFont, end, position, Color.White);
+            ScreenManager.SpriteBatch.DrawString(timeFont, text, position, Color.White);
         }
 
         /// <summary>
