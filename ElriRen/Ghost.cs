@@ -185,13 +185,13 @@ namespace ElriRen
             }
             else
             {
-                float pan;
+                float pitch;
                 float volume;
-                // When near, the sound pans from 0.2 to -0.2 and volume fades from 1 to 0 as the
+                // When near, the pitch falls from 0.2 to -0.2 and volume fades from 1 to 0 as the
                 // distance grows.
-                pan = MathHelper.Lerp(0.2f, -0.2f, distcalc);
+                pitch = MathHelper.Lerp(0.2f, -0.2f, distcalc);
                 volume = MathHelper.Lerp(1f, 0f, distcalc);
-                AudioManager.LPGUpdate(SoundGhost, pan, volume);
+                AudioManager.LPGUpdate(SoundGhost, pitch, volume);
             }
             #endregion
             base.Update(gameTime);
