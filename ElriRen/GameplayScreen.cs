@@ -651,9 +651,8 @@ namespace ElriRen
                     {
                         if (pacman.IsRunning)
                         {
-                            // These timers are never reset to their full length in this class, so
-                            // whatever grants a power-up has to refill the matching TimeSpan
-                            // before setting its flag.
+                            // These timers are never reset to their full length in this class:
+                            // PacMan refills the matching TimeSpan when it grants a power-up.
                             if (pacmanAttackTime.Ticks > 0)
                             {
                                 pacmanAttackTime -= gameTime.ElapsedGameTime;
@@ -829,9 +828,8 @@ namespace ElriRen
                             }
                         }
 
-                        // Animation 3 is a life-loss path that also clears explosion particles.
-                        // Nothing shown in this class sets numAnimation to 3, so it must be set
-                        // from elsewhere before pacman stops.
+                        // Animation 3 is a life-loss path that also clears explosion particles:
+                        // PacMan sets it when it runs into a Dead goodie (an explosion).
                         if(numAnimation==3)
                         {
                             mcExplosionParticleSystem.RemoveAllParticles();
@@ -1293,8 +1291,8 @@ namespace ElriRen
 
         void PauseCurrentGame()
         {
-            // Clearing IsGameActive freezes Update and hides the gameplay drawing until something
-            // outside this class sets it again.
+            // Clearing IsGameActive freezes Update and hides the gameplay drawing until the pause
+            // menu's resume sets it again.
             IsGameActive = false;
             AudioManager.PauseResumeSounds(SoundState.Paused);
             AudioManager.StopMusic();

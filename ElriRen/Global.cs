@@ -74,7 +74,7 @@ namespace ElriRen
         /// The joystick area sits in the bottom-right of the game viewport: 774 - 200 = 574, and Y
         /// 600 + height 200 = 800.
         /// </summary>
-        public const int viewportJoy_X = viewportGame_W - HeightJoy;            // X =        574 = 774 + (200 - 200)
+        public const int viewportJoy_X = viewportGame_W - HeightJoy;            // X =        574 = 774 - 200
         public const int viewportJoy_W = HeightJoy;                             // W =        200
         public const int viewportJoy_Y = HeightRadar;                           // Y =        600 = 600 + 0
         public const int viewportJoy_H = HeightJoy;                             // H =        200

@@ -23,8 +23,7 @@ namespace ElriRen
             //-----------------------------------------------------------------------------
             public void Reset () 
             {
-                // Restarts the start mark before clearing the totals, so a reset counter measures
-                // from this call.
+                // Debut does nothing in the editor, so a reset only clears the totals.
                 Debut ();
                 m_nbr = 0;
                 m_cumul = 0;
