@@ -333,7 +333,7 @@ namespace ElriRen
 
                 // Only actors typed as one of the three ghosts get a model. Every other type is
                 // set to a null Model and skipped, and is given no ghost.
-                if (CurrentMaze.Acteurs[i].Type > 0 && CurrentMaze.Acteurs[i].Model != null)
+                if (CurrentMaze.Acteurs[i].Type > (int)GameObject.ActeurType.Pacman && CurrentMaze.Acteurs[i].Model != null)
                 {
                     Ghost ghost = new Ghost(this, CurrentMaze.Acteurs[i]);
                     ghost.Maze = CurrentMaze;

@@ -142,10 +142,10 @@ namespace ElriRen
                     StopMove = false;
                     // Si un autre Ghost, on fait une confrontation
                     MovingComponent3D ghost = NextNode.modelMoving;
-                    // Only another moving enemy is considered; Index 0 or Type 0 objects are
-                    // ignored. Two enemies facing opposite ways may pass each other, and any other
+                    // Only another moving enemy is considered; Index 0 objects and the Pacman
+                    // actor are ignored. Two enemies facing opposite ways may pass each other, and any other
                     // meeting makes this one wait.
-                    if (ghost != null && ghost != this && ghost.moveObject.Index != 0 && ghost.moveObject.Type != 0)
+                    if (ghost != null && ghost != this && ghost.moveObject.Index != 0 && ghost.moveObject.Type != (int)GameObject.ActeurType.Pacman)
                     {
                         if (ghost.Direction + Direction == Vector3.Zero)
                         {
