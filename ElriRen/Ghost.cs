@@ -143,8 +143,8 @@ namespace ElriRen
                     // Si un autre Ghost, on fait une confrontation
                     MovingComponent3D ghost = NextNode.modelMoving;
                     // Only another moving enemy is considered; Index 0 objects and the Pacman
-                    // actor are ignored. Two enemies facing opposite ways may pass each other, and any other
-                    // meeting makes this one wait.
+                    // actor are ignored. Two enemies facing opposite ways may pass each other, and
+                    // any other meeting makes this one wait.
                     if (ghost != null && ghost != this && ghost.moveObject.Index != 0 && ghost.moveObject.Type != (int)GameObject.ActeurType.Pacman)
                     {
                         if (ghost.Direction + Direction == Vector3.Zero)
