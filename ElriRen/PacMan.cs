@@ -64,7 +64,7 @@ namespace ElriRen
             // The absolute tilt on each axis is compared to pick the dominant one. Y drives left
             // or right, X drives top or bottom.
             float x = Math.Abs(gamePlayScreen.RotationDevice.Y);
-            float z = Math.Abs(gamePlayScreen.RotationDevice.X);
+            float y = Math.Abs(gamePlayScreen.RotationDevice.X);
 
             DeviceAxe2D = Axis2D.None;
             //Toutes les demi-secondes on regarde si on test l'accéléromètre
@@ -75,11 +75,11 @@ namespace ElriRen
             // Gestion de l'accéléromètre
             if (Global.UseAccelerometer && TimeNewDir > TimeMaxDir)
             {
-                // A dead zone of 0.2 on both axes. For example, x = 0.15 and z = 0.1 counts as
+                // A dead zone of 0.2 on both axes. For example, x = 0.15 and y = 0.1 counts as
                 // level and requests no turn.
-                if (x > 0.2f || z > 0.2f)
+                if (x > 0.2f || y > 0.2f)
                 {
-                    if (x > z)
+                    if (x > y)
                     {
                         if (gamePlayScreen.RotationDevice.Y < 0)
                             DeviceAxe2D = Axis2D.mX;
@@ -131,8 +131,8 @@ namespace ElriRen
                         NextAxe2D = DeviceAxe2D;
                     }
 
-                    // If neither source set a value this frame, the turn already queued in
-                    // NextAxe2D is rebuilt from the current QRotation.
+                    // The queued turn becomes a quarter turn about the hero's local Y axis (left or
+                    // right) or local X axis (top or bottom).
                     switch (NextAxe2D)
                     {
                         case Axis2D.pX:
