@@ -47,7 +47,8 @@ namespace ElriRen
 
         readonly float angularVelocity = MathHelper.ToRadians(1.5f);
         /// <summary>
-        /// Value to store the initial form CaptureSamples
+        /// Sum of the accelerometer readings taken during the countdown, averaged into the
+        /// calibration
         /// </summary>
         private Vector3 samplesCalibration = Vector3.Zero;
         private int samplesCount;

@@ -178,8 +178,8 @@ namespace ElriRen
         /// Reads the line written by SaveOption. Fields missing from the end keep their current
         /// values. Unlock flags are only ever set to true here, never cleared. If the file is
         /// missing, or anything throws, the options fall back to the defaults. In both of those
-        /// cases UseTiltView is left as it was, and on an exception the values already read stay
-        /// set.
+        /// cases UseTiltView is left as it was, and on an exception the unlock flags already read
+        /// stay set.
         /// </summary>
         public static void LoadOption()
         {

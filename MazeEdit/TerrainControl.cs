@@ -120,7 +120,7 @@ namespace ElriRen
             Global.m_Device.RasterizerState = rs;
             InitPosition();
             Global.camEdit = new CamEdit();
-            // create a view matrix... meaning a matrix that will describe where we are looking, where the camera is positionned and the cameras aperture
+            // create the projection matrix... meaning a matrix that will describe the camera's aperture
             Global.camEdit.m_projMatrix = Matrix.CreatePerspectiveFieldOfView(viewAngle, m_viewPort.AspectRatio, Global.m_nearPlane, Global.m_farPlane);
             // Starts the first frame's elapsed-time measurement from this point, not from zero.
             m_LastTimeUpdate = m_timer.Elapsed;
